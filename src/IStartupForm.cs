@@ -1,0 +1,20 @@
+namespace Ixrodor.Frontend
+{
+	using System.Windows.Forms;
+	using System.Xml.Serialization;
+	using MISAZO.BouyomiChanApp;
+	using MISAZO.CustomControl;
+	using MISAZO.Touwa;
+	using MISAZO.Utility;
+	using MISAZO.XmlSerializerSetting;
+	using Ixrodor.Frontend.Configuration.Settings;
+	using Ixrodor.Frontend.Configuration;
+
+	/// <summary>
+	/// Implemented by forms that reapply their saved state when the application starts.
+	/// </summary>
+	public interface IStartupForm
+	{
+		void RestoreState();
+	}
+}

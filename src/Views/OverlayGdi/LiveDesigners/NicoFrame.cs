@@ -1,0 +1,2 @@
+namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
+}
