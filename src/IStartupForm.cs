@@ -2,11 +2,7 @@ namespace Ixrodor.Frontend
 {
 	using System.Windows.Forms;
 	using System.Xml.Serialization;
-	using MISAZO.BouyomiChanApp;
-	using MISAZO.CustomControl;
-	using MISAZO.Touwa;
 	using MISAZO.Utility;
-	using MISAZO.XmlSerializerSetting;
 	using Ixrodor.Frontend.Configuration.Settings;
 	using Ixrodor.Frontend.Configuration;
 
