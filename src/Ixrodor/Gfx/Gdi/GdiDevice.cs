@@ -1,0 +1,35 @@
+using System;
+using System.Drawing;
+
+namespace Ixrodor.Gfx.Gdi {
+    // System.Drawing (GDI+) で描くデバイス
+    public class GdiDevice : Device {
+        private readonly Toolkit toolkit;
+
+        public GdiDevice() {
+            this.toolkit = new Toolkit(
+                new GdiTextFormat(SystemFonts.MessageBoxFont.FontFamily.Name, FontWeight.Bold, 12f),
+                new GdiBrush(Color.Black),
+                new GdiBrush(Color.White),
+                new GdiBrush(Color.DarkGray),
+                new GdiBrush(Color.Blue),
+                new GdiBrush(Color.Red));
+        }
+
+        public override Toolkit Toolkit {
+            get { return this.toolkit; }
+        }
+
+        public override TextFormat CreateTextFormat(string familyName, FontWeight weight, float sizeInPoints) {
+            return new GdiTextFormat(familyName, weight, sizeInPoints);
+        }
+
+        public override Canvas CreateCanvas(int width, int height) {
+            return new GdiCanvas(this.toolkit, width, height);
+        }
+
+        public override void Dispose() {
+            this.toolkit.Release();
+        }
+    }
+}
