@@ -9,5 +9,8 @@ namespace Ixrodor.Gfx {
         public abstract Surface CreateSurface();
 
         public abstract void Dispose();
+
+        // ウィンドウへ出すための、内容を持つビットマップ
+        internal abstract Bitmap Bitmap { get; }
     }
 }

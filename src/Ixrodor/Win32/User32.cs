@@ -18,6 +18,12 @@ namespace Ixrodor.Win32 {
 
         public const uint GW_HWNDNEXT = 2;
 
+        public const int WS_EX_LAYERED = 0x80000;
+        public const int WM_NCHITTEST = 0x84;
+        public const int WM_MOUSEFIRST = 0x200;
+        public const int WM_MOUSELAST = 0x20E;
+        public const int HTCLIENT = 1;
+
         public const int ULW_COLORKEY = 0x01;
         public const int ULW_ALPHA = 0x02;
         public const byte AC_SRC_OVER = 0x00;
@@ -86,9 +92,6 @@ namespace Ixrodor.Win32 {
         public static extern bool SetWindowPos(IntPtr hwnd, IntPtr hwndInsertAfter, int x, int y, int cx, int cy, uint flags);
 
         [DllImport("user32.dll")]
-        public static extern IntPtr GetForegroundWindow();
-
-        [DllImport("user32.dll")]
         public static extern IntPtr GetTopWindow(IntPtr hwnd);
 
         [DllImport("user32.dll")]
@@ -106,7 +109,7 @@ namespace Ixrodor.Win32 {
 
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool UpdateLayeredWindow(IntPtr hwnd, IntPtr hdcDst, ref POINT pptDst, ref SIZE psize,
+        public static extern bool UpdateLayeredWindow(IntPtr hwnd, IntPtr hdcDst, IntPtr pptDst, ref SIZE psize,
             IntPtr hdcSrc, ref POINT pptSrc, int crKey, ref BLENDFUNCTION pblend, int flags);
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixrodor.Gfx.Gdi {
             this.bitmap = new Bitmap(width, height, PixelFormat.Format32bppPArgb);
         }
 
-        internal Bitmap Bitmap {
+        internal override Bitmap Bitmap {
             get { return this.bitmap; }
         }
 
