@@ -4,6 +4,11 @@ using System.Windows.Forms;
 
 namespace Ixrodor.Frontend.Views {
     public static class FormUtility {
+        // ラムダや匿名メソッドは Delegate に変換できないので Action で受ける
+        public static void InvokeAsync(this Form form, Action method) {
+            InvokeAsync(form, (Delegate) method);
+        }
+
         /// <summary>
         /// Runs method on the form's UI thread without blocking the caller. Off the UI thread, a
         /// work item does the blocking Invoke; on it, the method runs at once. Exceptions from

@@ -66,7 +66,7 @@ namespace Ixrodor.Frontend.Views
 			get { return this.available; }
 		}
 
-		protected override void WndProc(ref Message m)
+		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
 			const int WM_NCHITTEST = 0x0084;
 

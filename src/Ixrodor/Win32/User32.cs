@@ -23,6 +23,15 @@ namespace Ixrodor.Win32 {
         public const int WM_MOUSEFIRST = 0x200;
         public const int WM_MOUSELAST = 0x20E;
         public const int HTCLIENT = 1;
+        // WM_NCHITTEST の枠の値 (大きさを変える)
+        public const int HTLEFT = 10;
+        public const int HTRIGHT = 11;
+        public const int HTTOP = 12;
+        public const int HTTOPLEFT = 13;
+        public const int HTTOPRIGHT = 14;
+        public const int HTBOTTOM = 15;
+        public const int HTBOTTOMLEFT = 16;
+        public const int HTBOTTOMRIGHT = 17;
 
         public const int ULW_COLORKEY = 0x01;
         public const int ULW_ALPHA = 0x02;

@@ -26,7 +26,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 		[ImportMany]
 		private LiveDesigners.LiveDesignerFactory[] factories;
 
-		private LiveDesigners.LiveDesigner curdesigner;
+		private LiveDesigner curdesigner;
 		private bool recycle;
 
 		private static Configuration.Settings.OverlayWindow Settings
@@ -136,7 +136,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 			} );
 		}
 
-		private LiveDesigners.LiveDesigner CreateNewLiveDesigner( Ixrodor.Gfx.Device device, ViewStyle style )
+		private LiveDesigner CreateNewLiveDesigner( Ixrodor.Gfx.Device device, ViewStyle style )
 		{
 			// Single throws if no factory, or more than one, exports the requested style.
 			return this.factories
@@ -154,7 +154,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 			this.curdesigner.Settings.FrameRate = value;
 		}
 
-		public void ScheduleMessage( Message msg )
+		public void ScheduleMessage( Ixrodor.Message msg )
 		{
 			// Messages arriving after disposal are dropped.
 			if ( base.Disposed )
@@ -167,6 +167,38 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 				var body = string.Join( Environment.NewLine, msg.Body );
 				designer.Receive( msg, body );
 			}
+		}
+
+		/// <summary>
+		/// Called on the scheduler thread as each message is queued, after OverlayForm has marked
+		/// own posts and replies to them. Others' comments go through the NG filters of the
+		/// overlay mode; then anchors (when RemoveAnchors is set) and URLs are taken out of each
+		/// line, and blank lines dropped (RemoveBlankLines). Setting message to null drops it:
+		/// when nothing is left, or when more lines than MaxNumberOfLines remain (such comments,
+		/// when they are text art, are shown by the AsciiArt visualet instead).
+		/// </summary>
+		public void EnqueueMessage( ref Ixrodor.Message message, bool timeover )
+		{
+			if ( !message.MyComment ) {
+				Program.Preferences.NgSettings.ProcessMessage( LiveChatMode.Overlay, ref message );
+				if ( message == null )
+					return;
+			}
+
+			var settings = AnimationDirector.Settings;
+			IEnumerable<string> lines = message.Body;
+			if ( settings.RemoveAnchors )
+				lines = lines.Select( StripAnchors );
+			lines = lines.Select( StripUrls ).Select( TrimLine );
+			if ( settings.RemoveBlankLines )
+				lines = lines.Where( IsNotEmpty );
+
+			var body = lines.ToArray();
+			if ( body.All( IsEmptyLine ) || body.Length > settings.MaxNumberOfLines ) {
+				message = null;
+				return;
+			}
+			message.Body = body;
 		}
 
 		public void DumpStatus( Dictionary<string, string> status )

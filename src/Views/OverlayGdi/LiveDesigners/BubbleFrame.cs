@@ -1,6 +1,5 @@
 using System.Drawing;
 using Ixrodor.Win32;
-using Ixrodor.Assistance;
 
 namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 {

@@ -166,7 +166,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
             }
         }
 
-        static void RenderText(string s, Context g, TextFormat font, Brush brush, Brush edge, float delta) {
+        static void RenderText(string s, Context g, TextFormat font, Gfx.Brush brush, Gfx.Brush edge, float delta) {
             // Text starts at the rounded-up offset so the edge stays inside the size reported by
             // MeasureSize.
             int pos = (int)Math.Ceiling(delta);

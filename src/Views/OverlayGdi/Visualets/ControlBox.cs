@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Ixrodor.Visualite;
-using Ixrodor.Video;
-using Ixrodor.Overlay.Models;
 using System.Drawing.Imaging;
 using Ixrodor.Gfx;
 using Ixrodor.Frontend.Configuration;

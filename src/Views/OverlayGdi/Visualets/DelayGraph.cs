@@ -8,8 +8,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
         readonly DataScheduler scheduler;
         readonly Borders borders;
         TextFormat tfStatus;
-        Brush brushWhite;
-        Brush brushBlack;
+        Gfx.Brush brushWhite;
+        Gfx.Brush brushBlack;
 
         public DelayGraph(DataScheduler scheduler, Borders borders) {
             this.scheduler = scheduler;

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Ixrodor.Gfx;
 using Ixrodor.Visualite;
-using Ixrodor.Service;
 
 namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
     /// <summary>

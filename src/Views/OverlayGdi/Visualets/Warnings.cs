@@ -19,8 +19,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
 
         private DateTime? lastUpdate;
 
-        private Brush brushFore;
-        private Brush brushEdge;
+        private Gfx.Brush brushFore;
+        private Gfx.Brush brushEdge;
 
         public Warnings(DataManager manager) {
             this.manager = manager;
