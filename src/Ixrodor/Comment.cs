@@ -16,5 +16,7 @@ namespace Ixrodor {
         public string[] Body { get; private set; }
         public string Attribute { get; private set; }
         public CommentType Type { get; private set; }
+        // 1 番のコメントの行の末尾にあるスレッドタイトル
+        internal string ArticleTitle { get; set; }
     }
 }
