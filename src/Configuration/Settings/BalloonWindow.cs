@@ -2,9 +2,6 @@ namespace Ixrodor.Frontend.Configuration.Settings
 {
 	using System.Drawing;
 	using System.Xml.Serialization;
-	using MISAZO.XmlSerializerSetting;
-	using MISAZO.Controls;
-	using MISAZO.Touwa;
 	using MISAZO.Utility;
 	using System.Windows;
 

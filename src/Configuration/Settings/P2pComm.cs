@@ -19,5 +19,11 @@ namespace Ixrodor.Frontend.Configuration.Settings
 
 		[XmlAttribute("saveFinishedFiles")]
 		public bool SaveFinishedFiles { get; set; }
+
+		/// <summary>
+		/// 新しい実況ウィンドウで P2P 連携を行うかどうか。
+		/// </summary>
+		[XmlAttribute("enabled")]
+		public bool Enabled { get; set; }
 	}
 }
