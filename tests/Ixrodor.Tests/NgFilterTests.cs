@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using Ixrodor.Frontend;
+using Ixrodor.Frontend.Configuration.NgFilter;
+using Ixrodor.Frontend.Configuration.Settings;
+using Xunit;
+
+namespace Ixrodor.Tests {
+    public class NgFilterTests {
+        static Message NewMessage(string body) {
+            var comment = new Comment(1, new DateTime(2026, 1, 2, 3, 4, 5), new[] { "first line", body }, null, CommentType.Written);
+            var contents = new CommentContents(comment, "名無しさん", "sage", "AbCd1234", comment.Time) { Trip = "TripXyz" };
+            return new Message(new ArticleKey(new BoardKey("127.0.0.1:8080", "livetest"), "1700000000"), contents);
+        }
+
+        static NgCondition Filter(NgAction action, NgTarget target, string expression, NgExpressionType type = NgExpressionType.Plain) {
+            return new NgCondition { ChatMode = LiveChatMode.ALL, Action = action, Target = target, Expression = expression, ExpressionType = type };
+        }
+
+        static Message Run(NgSettings settings, string body, LiveChatMode mode = LiveChatMode.Overlay) {
+            var message = NewMessage(body);
+            settings.ProcessMessage(mode, ref message);
+            return message;
+        }
+
+        [Fact]
+        public void AcceptStopsTheChainAndIgnoreDropsTheMessage() {
+            var settings = new NgSettings {
+                Filters = new[] {
+                    Filter(NgAction.Accept, NgTarget.Body, "good"),
+                    Filter(NgAction.IgnoreComment, NgTarget.Author, "名無し"),
+                }
+            };
+            Assert.NotNull(Run(settings, "good news"));
+            Assert.Null(Run(settings, "bad news"));
+        }
+
+        [Fact]
+        public void ReplaceRewritesAuthorAndBodyAndGoesOn() {
+            var replace = Filter(NgAction.ReplaceComment, NgTarget.Body, "spam");
+            var message = Run(new NgSettings { Filters = new[] { replace } }, "spam here");
+            Assert.Equal("あぼーん", message.Author);
+            Assert.Equal(new[] { "あぼーん" }, message.Body);
+            // the next filter sees the rewritten author
+            var settings = new NgSettings { Filters = new[] { replace, Filter(NgAction.IgnoreComment, NgTarget.Author, "あぼーん") } };
+            Assert.Null(Run(settings, "spam here"));
+        }
+
+        [Fact]
+        public void ChatModeLimitsAFilter() {
+            var ignore = Filter(NgAction.IgnoreComment, NgTarget.Body, "news");
+            ignore.ChatMode = LiveChatMode.Bbs;
+            var settings = new NgSettings { Filters = new[] { ignore } };
+            Assert.NotNull(Run(settings, "news", LiveChatMode.Overlay));
+            Assert.Null(Run(settings, "news", LiveChatMode.Bbs));
+        }
+
+        [Theory]
+        [InlineData(NgTarget.Author, NgExpressionType.Plain, "無し", true)]
+        [InlineData(NgTarget.Author, NgExpressionType.Plain, "有り", false)]
+        [InlineData(NgTarget.Mail, NgExpressionType.Wildcard, "S?G*", true)]
+        [InlineData(NgTarget.Mail, NgExpressionType.Wildcard, "sa", false)]
+        [InlineData(NgTarget.Trip, NgExpressionType.RegularExp, "^trip[x-z]+$", true)]
+        [InlineData(NgTarget.Trip, NgExpressionType.Plain, "Trip", true)]
+        [InlineData(NgTarget.Hash, NgExpressionType.Wildcard, "*1234", true)]
+        [InlineData(NgTarget.Hash, NgExpressionType.RegularExp, "^1234", false)]
+        [InlineData(NgTarget.Date, NgExpressionType.Plain, "2026/01/02 03:04", true)]
+        [InlineData(NgTarget.Date, NgExpressionType.Wildcard, "2026/01/03*", false)]
+        [InlineData(NgTarget.Body, NgExpressionType.Plain, "second", true)]
+        [InlineData(NgTarget.Body, NgExpressionType.Wildcard, "*LINE", true)]
+        [InlineData(NgTarget.Body, NgExpressionType.RegularExp, @"line\d", false)]
+        public void MatchesEachTarget(NgTarget target, NgExpressionType type, string expression, bool expected) {
+            Assert.Equal(expected, Filter(NgAction.IgnoreComment, target, expression, type).IsMatch(NewMessage("second line")));
+        }
+
+        [Fact]
+        public void IdFiltersFromBeforeTodayInJapanAreRemoved() {
+            var startOfTodayUtc = DateTime.UtcNow.AddHours(9).Date.AddHours(-9);
+            var oldId = Filter(NgAction.IgnoreComment, NgTarget.Hash, "old");
+            oldId.UpdateUtcTime = startOfTodayUtc.AddMinutes(-1);
+            var newId = Filter(NgAction.IgnoreComment, NgTarget.Hash, "new");
+            newId.UpdateUtcTime = startOfTodayUtc;
+            var oldName = Filter(NgAction.IgnoreComment, NgTarget.Author, "name");
+            oldName.UpdateUtcTime = startOfTodayUtc.AddDays(-30);
+            var settings = new NgSettings { Filters = new[] { oldId, newId, oldName } };
+            settings.RemoveObsoleteFilters();
+            Assert.Equal(new[] { "new", "name" }, settings.Filters.Select(f => f.Expression));
+        }
+    }
+}
