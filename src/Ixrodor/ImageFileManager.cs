@@ -68,7 +68,8 @@ namespace Ixrodor {
 
         // URL の最後の部分をファイル名にする (使えない文字は _ に置き換える)
         public static string ExtractFileNameFromUrl(Uri url) {
-            var name = Path.GetFileName(Uri.UnescapeDataString(url.AbsolutePath).TrimEnd('/'));
+            var path = Uri.UnescapeDataString(url.AbsolutePath).TrimEnd('/');
+            var name = path.Substring(path.LastIndexOf('/') + 1);
             if (String.IsNullOrEmpty(name)) {
                 name = url.Host;
             }

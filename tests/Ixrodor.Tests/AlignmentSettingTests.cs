@@ -3,7 +3,7 @@ using Ixrodor.Frontend.Configuration;
 using Xunit;
 
 namespace Ixrodor.Tests {
-    public class LayoutSettingsTests {
+    public class AlignmentSettingTests {
         [Theory]
         [InlineData(ContentAlignment.TopLeft, 0, 0)]
         [InlineData(ContentAlignment.MiddleCenter, 35, 15)]
@@ -12,12 +12,6 @@ namespace Ixrodor.Tests {
         [InlineData(ContentAlignment.BottomCenter, 35, 30)]
         public void AlignmentPlacesTheChildInTheParent(ContentAlignment alignment, int x, int y) {
             Assert.Equal(new Point(x, y), new AlignmentSetting(alignment).GetLocation(new Size(100, 50), new Size(30, 20)));
-        }
-
-        [Fact]
-        public void PositionKeepsTheGivenValuesThatAreUnset() {
-            var position = new PositionSettings { X = 20, H = 300 };
-            Assert.Equal(new Rectangle(20, 10, 400, 300), position.GetProperBounds(new Rectangle(5, 10, 400, 200)));
         }
     }
 }
