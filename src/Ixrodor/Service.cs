@@ -6,7 +6,10 @@ using Ixrodor.Providers;
 namespace Ixrodor {
     // 掲示板のサービス (2ch 形式のサーバ、DAT 再生): URL の解析、板とスレッドの取得、コメントの解析、書き込み
     public abstract class Service {
-        private static readonly Service[] services = { DatService.Instance, NichannelService.Instance };
+        // 各サービスは自分の静的初期化の中でここを通りうるので、その都度集める
+        private static Service[] Services {
+            get { return new Service[] { DatService.Instance, NichannelService.Instance }; }
+        }
 
         private readonly Dictionary<BoardKey, Board> boards = new Dictionary<BoardKey, Board>();
         private readonly Dictionary<ArticleKey, Article> articles = new Dictionary<ArticleKey, Article>();
@@ -21,7 +24,7 @@ namespace Ixrodor {
             if (url == null || !Uri.TryCreate(NetUtility.SupplyUrlScheme(url.Trim()), UriKind.Absolute, out uri)) {
                 return null;
             }
-            foreach (var service in services) {
+            foreach (var service in Services) {
                 if (service.TryParseUrl(uri, out boardDesc, out articleDesc)) {
                     return service;
                 }
@@ -31,7 +34,7 @@ namespace Ixrodor {
 
         // どれかのサービスで開かれているスレッドを探す
         public static Article SearchArticle(ArticleKey key) {
-            foreach (var service in services) {
+            foreach (var service in Services) {
                 var article = service.FindArticle(key);
                 if (article != null) {
                     return article;

@@ -70,7 +70,7 @@ namespace Ixrodor.Frontend.Views
 			buf.Append("<>");
 			buf.AppendFormat("{0}<>", HttpUtility.HtmlEncode(contents.Mail));
 			if (contents.Time != null)
-				buf.AppendFormat("{0:yyyy/MM/dd(ddd) HH:mm:ss.ff}", contents.Time.Value);
+				buf.AppendFormat("{0:yyyy/MM/dd(ddd) HH:mm:ss.ff}", contents.Time.Value.AddHours(9)); // UTC → DAT の日本時間
 			if (!string.IsNullOrEmpty(contents.Hash))
 				buf.AppendFormat(" ID:{0}", HttpUtility.HtmlEncode(contents.Hash));
 			if (!string.IsNullOrEmpty(contents.BeId))

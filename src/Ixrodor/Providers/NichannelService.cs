@@ -11,8 +11,8 @@ namespace Ixrodor.Providers {
     internal class NichannelService : Service {
         public static readonly NichannelService Instance = new NichannelService();
 
-        private static readonly Regex threadUrlPattern = new Regex(@"^/test/read\.cgi/(?<board>[\w.-]+)/(?<key>\d+)(/|$)", RegexOptions.ExplicitCapture);
-        private static readonly Regex boardUrlPattern = new Regex(@"^/(?<board>[\w.-]+)/?$", RegexOptions.ExplicitCapture);
+        private static readonly Regex threadUrlPattern = new Regex(@"^/test/read\.cgi/(?<board>[A-Za-z0-9_]+)/(?<key>\d+)(/|$)", RegexOptions.ExplicitCapture);
+        private static readonly Regex boardUrlPattern = new Regex(@"^/(?<board>[A-Za-z0-9_]+)/?$", RegexOptions.ExplicitCapture);
         private static readonly Regex subjectPattern = new Regex(@"^(?<key>\d+)\.dat<>(?<title>.*?)\s*\((?<count>\d+)\)\s*$", RegexOptions.ExplicitCapture);
         private static readonly DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
