@@ -1,0 +1,8 @@
+// Stand-in for the Amazon Product Advertising API (Ixrodor.Advertise.Amazon): an ad service that
+// cannot be reached here. Answers come from stubs/Amazon/catalogue.xml.
+namespace Ixrodor.Advertise.Amazon {
+    // ItemSearch の ResponseGroup (URL にそのまま載る)
+    public enum ItemSearchResponseGroup {
+        ItemSearch,
+    }
+}
