@@ -58,17 +58,18 @@ namespace Ixrodor.Providers {
             if (!String.Equals(uri.Host, Host, StringComparison.OrdinalIgnoreCase)) {
                 return false;
             }
+            // このサービスのアドレスは、解放されたデータセットのものでもほかのサービスに渡さない
             var m = threadUrlPattern.Match(uri.AbsolutePath);
             if (m.Success) {
                 lock (dataSets) {
                     if (!dataSets.ContainsKey(m.Groups["key"].Value)) {
-                        return false;
+                        return true;
                     }
                 }
                 var key = new ArticleKey(boardKey, m.Groups["key"].Value);
                 articleDesc = new ArticleDesc(key, GetArticleUrl(key));
             } else if (uri.AbsolutePath.Trim('/') != BoardName) {
-                return false;
+                return true;
             }
             boardDesc = new BoardDesc(boardKey, boardKey.PermanentUrl);
             return true;
