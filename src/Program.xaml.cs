@@ -40,6 +40,9 @@ namespace Ixrodor.Frontend {
                 ImageFileManager.GroupImagesByArticle = value.GroupImagesByArticle;
                 Providers.MoritapoUtil.UseToRead = value.Provider.Nichannel.UseMoritapoToRead;
                 Providers.MoritapoUtil.UseToPost = value.Provider.Nichannel.UseMoritapoToWrite;
+                DataManager.MinRetrieveInterval = value.BbsComm.MinRetrieveInterval;
+                Providers.P2P.PeerManager.ReceivingPort = value.P2pComm.ReceivingPort;
+                Providers.P2P.PeerManager.ConnectingPort = value.P2pComm.ConnectingPort;
             }
         }
         /// <summary>
