@@ -7,6 +7,7 @@ using Ixrodor.Providers.P2P;
 using Xunit;
 
 namespace Ixrodor.Tests {
+    [Collection("Pipeline")]
     public class PeerTests {
         static int FreePort() {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -41,9 +42,7 @@ namespace Ixrodor.Tests {
                 var fromPeers = new List<Comment>();
                 b.OnReceiveComment += (k, c) => { if (c.Type.FromPeerNetwork()) lock (fromPeers) fromPeers.Add(c); };
                 var firsts = 0;
-                foreach (var m in new[] { a, b }) {
-                    m.OnReceiveComment += (k, c) => { if (c.Type.IsFirstRetrieve()) System.Threading.Interlocked.Increment(ref firsts); };
-                }
+                a.OnReceiveComment += (k, c) => { if (c.Type.IsFirstRetrieve()) System.Threading.Interlocked.Increment(ref firsts); };
 
                 foreach (var m in new[] { a, b }) {
                     m.StartPeering();
@@ -52,13 +51,14 @@ namespace Ixrodor.Tests {
                 PipelineTests.WaitFor(() => completed.Count == 2);
                 Assert.All(completed, v => Assert.Equal(PeerManager.ProtocolVersion, v));
 
-                // A は短い間隔で取得し、B は最初の取得のあと取得しない
+                // A は短い間隔で取得し、B は最初の一回のあと取得しない (同じプロセスなので Article は A と共有)
                 a.StartFetch(bbs.OpenArticle(key));
                 PipelineTests.WaitFor(() => firsts == 2);
                 DataManager.MinRetrieveInterval = 60;
                 try {
                     b.StartFetch(bbs.OpenArticle(key));
-                    PipelineTests.WaitFor(() => firsts == 4);
+                    var status = new Dictionary<string, string>();
+                    PipelineTests.WaitFor(() => { b.ReportStatus(status, SubsystemType.Database); return status["DB/FETCHES"] == "1"; });
                     bbs.Write(key, "中継されるレス");
                     PipelineTests.WaitFor(() => fromPeers.Count == 1);
                 } finally {

@@ -6,6 +6,7 @@ using Ixrodor.Providers;
 using Xunit;
 
 namespace Ixrodor.Tests {
+    [Collection("Pipeline")]
     public class PipelineTests {
         static PipelineTests() {
             DataManager.MinRetrieveInterval = 0.2;
@@ -95,8 +96,8 @@ namespace Ixrodor.Tests {
         public void FilterAndBoardModesPickTheirThreads() {
             using (var bbs = new StandInBoard()) {
                 var busy = bbs.WriteThread(10, "ニュース実況 Part1", 50);
-                var baseball = bbs.WriteThread(10, "野球実況 1", 5);
-                var chat = bbs.WriteThread(10, "雑談", 20);
+                var baseball = bbs.WriteThread(11, "野球実況 1", 5);
+                var chat = bbs.WriteThread(12, "雑談", 20);
                 Assert.Equal(new[] { baseball }, Monitored(bbs, m => m.PrepareFetchForFilteredArticles("野球"), chat));
                 Assert.Equal(new[] { busy, chat }, Monitored(bbs, m => m.PrepareFetchForBoard(), busy));
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net;
 
@@ -131,12 +130,12 @@ namespace Ixrodor.Providers {
             }
             this.lastRefresh = now;
             var snapshot = this.board.CreateSnapshot();
+            var cpm = this.board.GetCpmForEachArticles();
 
+            // 勢い (1 分あたりのレス数) の順
             var ranked = snapshot.ArticleCollection
                 .Where(info => !this.ended.Contains(info.Key) && IsCandidate(info.Key, info.Title))
-                .Select(info => new { Info = info, Cpm = CommentsPerMinute(info, now) })
-                .OrderByDescending(x => x.Cpm)
-                .Select(x => x.Info)
+                .OrderByDescending(info => cpm[info.Key] ?? 0)
                 .ToArray();
 
             // 監視中のスレッドは終わるまで追い、空いた分を上位の候補で埋める
@@ -176,16 +175,6 @@ namespace Ixrodor.Providers {
                 default:
                     return true;
             }
-        }
-
-        // 立ってから (キーは作成時刻の Unix 秒) の 1 分あたりのレス数
-        private static double CommentsPerMinute(ArticleInfo info, DateTime now) {
-            long created;
-            if (!long.TryParse(info.Key.Name, NumberStyles.None, CultureInfo.InvariantCulture, out created)) {
-                return 0;
-            }
-            var minutes = (now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(created)).TotalMinutes;
-            return Math.Max(info.CommentCount, 0) / Math.Max(minutes, 1.0);
         }
 
         // 取得の結果。終わったスレッドからは離れる (自動なら次を探し始める)
