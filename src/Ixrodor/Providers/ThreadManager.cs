@@ -16,11 +16,7 @@ namespace Ixrodor.Providers {
         }
 
         // 移住中でないときにスレ一覧を読み直す間隔
-        public static TimeSpan BoardRefreshInterval { get; set; }
-
-        static ThreadManager() {
-            BoardRefreshInterval = TimeSpan.FromSeconds(60);
-        }
+        private static readonly TimeSpan BoardRefreshInterval = TimeSpan.FromSeconds(60);
 
         private readonly Board board;
         private readonly List<Article> monitorings = new List<Article>();
