@@ -4,7 +4,6 @@ using Ixrodor.Advertise.Amazon;
 using Ixrodor.Advertise.Amazon.DataModel;
 using System.Windows.Input;
 using System.Diagnostics;
-using Ixrodor.Presentation.Controls;
 
 namespace Ixrodor.Frontend.HomeWindow
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Ixrodor.Advertise.Amazon;
-using Ixrodor.Providers.Cache;
 
 namespace Ixrodor.Frontend.HomeWindow
 {
