@@ -4,8 +4,6 @@ using System.Windows.Controls;
 
 namespace Ixrodor.Frontend.HomeWindow
 {
-	using Ixrodor.Frontend.Utility;
-
 	public partial class InitialPage : Page
 	{
 		private readonly Provider provider;

@@ -459,7 +459,7 @@ namespace Ixrodor.Frontend.HomeWindow
 	/// <summary>
 	/// List row for one board; IsNoData stays true until a first snapshot load has finished.
 	/// </summary>
-	public class BoardViewItem : Ixrodor.Frontend.Utility.NotifyPropertyChangedImpl
+	public class BoardViewItem : NotifyPropertyChangedImpl
 	{
 		private readonly Board board;
 		private volatile bool initial = true;

@@ -13,7 +13,6 @@ using Ixrodor.Frontend.Views;
 using Ixrodor.Frontend.Views.Affiliate;
 using Control = System.Windows.Controls.Control;
 using MessageBox = System.Windows.MessageBox;
-using Ixrodor.Frontend.Views.Twitter;
 using System.IO;
 
 namespace Ixrodor.Frontend.HomeWindow
