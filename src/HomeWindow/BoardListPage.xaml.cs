@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Ixrodor.Providers;
-using Ixrodor.Providers.Library2ch;
 
 namespace Ixrodor.Frontend.HomeWindow {
     /// <summary>
