@@ -23,12 +23,12 @@ namespace Ixrodor.Frontend.Libraries
 			this.Text = "DAT 再生";
 			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			this.ShowInTaskbar = false;
-			this.ClientSize = new Size(360, 80);
+			this.ClientSize = new Size(360, 88);
 
 			this.playButton.SetBounds(8, 8, 80, 24);
 			this.playButton.Click += this.playButton_Click;
 			this.positionLabel.SetBounds(96, 12, 256, 20);
-			this.positionBar.SetBounds(8, 40, 344, 32);
+			this.positionBar.SetBounds(8, 40, 344, 45);
 			this.positionBar.TickStyle = TickStyle.None;
 			this.positionBar.Minimum = 0;
 			// 位置は秒単位
