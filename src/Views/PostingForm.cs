@@ -65,7 +65,7 @@ namespace Ixrodor.Frontend.Views
             this.AutoCollapse.Checked = Program.Preferences.OverlayWindow.PostingWindow.AutoCollapse;
         }
 
-        protected override bool ProcessKeyPreview(ref Message m)
+        protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
         {
             const int WM_SYSKEYDOWN = 0x104;
             switch (m.Msg)

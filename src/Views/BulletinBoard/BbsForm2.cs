@@ -6,10 +6,8 @@ using System.Linq;
 using System.Runtime.Remoting;
 using System.Windows.Forms;
 using MISAZO.Utility;
-using Ixrodor.Configurations;
 using Ixrodor.Frontend.Views.Affiliate;
 using Ixrodor.Services;
-using Ixrodor.Utilities;
 using System.Windows.Interop;
 
 namespace Ixrodor.Frontend.Views.BulletinBoard
