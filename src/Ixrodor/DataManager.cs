@@ -156,7 +156,14 @@ namespace Ixrodor {
         private bool Fetch(Article article) {
             Comment[] comments;
             try {
-                comments = article.Retrieve();
+                // 同じスレッドを別の窓も読んでいれば、Retrieve() はその窓が読んだ分を返さない。
+                // まだ流していない番号をスレッドから拾う
+                article.Retrieve();
+                comments = Enumerable.Range(1, article.LastCommentNumber)
+                    .Where(number => !IsDelivered(article.Key, number))
+                    .Select(number => article.FindComment(number))
+                    .Where(comment => comment != null)
+                    .ToArray();
             } catch (WebException ex) {
                 Interlocked.Increment(ref this.errorCount);
                 this.ChannelManager.Retrieved(article, ex);
@@ -177,6 +184,13 @@ namespace Ixrodor {
             }
             this.ChannelManager.Retrieved(article, null);
             return true;
+        }
+
+        private bool IsDelivered(ArticleKey key, int number) {
+            lock (this.delivered) {
+                HashSet<int> numbers;
+                return this.delivered.TryGetValue(key, out numbers) && numbers.Contains(number);
+            }
         }
 
         // まだ流していないコメントなら流して true

@@ -70,6 +70,30 @@ namespace Ixrodor.Tests {
         }
 
         [Fact]
+        public void TwoWindowsOnOneThreadEachReceiveEveryComment() {
+            using (var bbs = new StandInBoard()) {
+                var key = bbs.WriteThread(60, "実況スレ Part1", 3);
+                var article = bbs.OpenArticle(key);
+                var managers = new[] { new DataManager(bbs.OpenBoard()), new DataManager(bbs.OpenBoard()) };
+                var received = new[] { new List<int>(), new List<int>() };
+                for (int i = 0; i < 2; i++) {
+                    var numbers = received[i];
+                    managers[i].PrepareFetchForArticle(article.Key);
+                    managers[i].OnReceiveComment += (k, c) => { lock (numbers) numbers.Add(c.Number); };
+                    managers[i].StartFetch(article);
+                }
+                WaitFor(() => received.All(r => r.Count == 3));
+                bbs.Write(key, "四番目");
+                WaitFor(() => received.All(r => r.Count == 4));
+                foreach (var manager in managers) {
+                    manager.ShutdownAsync();
+                    manager.WaitForShutdown();
+                }
+                Assert.All(received, r => Assert.Equal(new[] { 1, 2, 3, 4 }, r));
+            }
+        }
+
+        [Fact]
         public void SeriesModeMovesToTheNextThreadWhenTheWatchedOneEnds() {
             using (var bbs = new StandInBoard()) {
                 var first = bbs.WriteThread(60, "ニュース実況 Part1", 2);
