@@ -131,7 +131,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi {
 		public DataScheduler DataScheduler{get{return scheduler;}}
 		
 		public bool AlwaysOnTop{get{return tracker.Enabled;}set{
-			Settings.AlwaysOnTop=value; tracker.Enabled=value;}}
+			Settings.AlwaysOnTop=value; tracker.Enabled=value; ((Motherlet)animator.Motherlet).AlwaysOnTop=value;}}
+		
+		// ControlBox の印は Motherlet の HasFocus を見る
+		protected override void OnActivated(EventArgs e){base.OnActivated(e); ((Motherlet)animator.Motherlet).HasFocus=true;}
+		protected override void OnDeactivate(EventArgs e){base.OnDeactivate(e); ((Motherlet)animator.Motherlet).HasFocus=false;}
 		
 		public ViewStyle ViewStyle{get{return Settings.ViewStyle;}set{
 			switch(value) {
