@@ -10,7 +10,7 @@ namespace Ixrodor.Tests {
     public class SstpClientTests {
         // 一つの接続を受け、空行までの要求を読んで status を返す
         private static async Task<string> ServeOnce(TcpListener listener, string status) {
-            using (var client = await listener.AcceptTcpClientAsync()) {
+            using (var client = await listener.AcceptTcpClientAsync().ConfigureAwait(false)) {
                 var stream = client.GetStream();
                 var reader = new StreamReader(stream, Encoding.UTF8);
                 var request = new StringBuilder();
@@ -25,7 +25,7 @@ namespace Ixrodor.Tests {
         }
 
         [Fact]
-        public void SendWritesAnSstpSendRequestAndChecksTheStatus() {
+        public async Task SendWritesAnSstpSendRequestAndChecksTheStatus() {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             try {
@@ -36,14 +36,14 @@ namespace Ixrodor.Tests {
                     client.Connect();
                     client.Send(@"\_qこんにちは\nworld");
                 }
-                Assert.Equal("SEND SSTP/1.1\nSender: Ixrodor\nScript: \\_qこんにちは\\nworld\nCharset: UTF-8\n", served.Result);
+                Assert.Equal("SEND SSTP/1.1\nSender: Ixrodor\nScript: \\_qこんにちは\\nworld\nCharset: UTF-8\n", await served);
 
                 served = ServeOnce(listener, "SSTP/1.1 400 Bad Request");
                 using (var client = new SstpClient()) {
                     client.Connect();
                     Assert.Throws<IOException>(() => client.Send("x"));
                 }
-                served.Wait();
+                await served;
             } finally {
                 listener.Stop();
             }
