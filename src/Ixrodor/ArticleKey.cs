@@ -25,6 +25,10 @@ namespace Ixrodor {
             if (text == null) {
                 throw new ArgumentNullException("text");
             }
+            // WebBrowser は相対の href を about: に対して解決して返す ("about:host/board/key")
+            if (text.StartsWith("about:", StringComparison.Ordinal)) {
+                text = text.Substring("about:".Length);
+            }
             var parts = text.Trim('/').Split('/');
             if (parts.Length != 3 || parts[1].Length == 0 || parts[2].Length == 0) {
                 throw new FormatException("invalid article key: " + text);

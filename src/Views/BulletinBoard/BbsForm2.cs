@@ -215,7 +215,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
             }
 
 
-            Program.Preferences.NgSettings.ProcessMessage(LiveChatMode.Balloon, ref message);
+            Program.Preferences.NgSettings.ProcessMessage(LiveChatMode.Bbs, ref message);
             if(message == null)
             {
                 return;
