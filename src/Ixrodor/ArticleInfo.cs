@@ -16,7 +16,7 @@ namespace Ixrodor {
 
         // そのスレッドの Article (キーごとに一つ)
         public Article GetArticle() {
-            var article = this.board.Service.GetArticle(new ArticleDesc(this.Key, this.board.Service.GetArticleUrl(this.Key)));
+            var article = this.board.Service.GetArticle(new ArticleDesc(this.Key));
             if (article.Title == null) {
                 article.Title = this.Title;
             }

@@ -4,11 +4,9 @@ namespace Ixrodor {
     // 板の記述子 (Service.ParseUrl が返す)
     public struct BoardDesc {
         private readonly BoardKey key;
-        private readonly Uri webEntityUrl;
 
-        internal BoardDesc(BoardKey key, Uri webEntityUrl) {
+        internal BoardDesc(BoardKey key) {
             this.key = key;
-            this.webEntityUrl = webEntityUrl;
         }
 
         public BoardKey Key {
@@ -17,7 +15,7 @@ namespace Ixrodor {
 
         // 板のページの URL
         public Uri WebEntityUrl {
-            get { return this.webEntityUrl; }
+            get { return this.key.PermanentUrl; }
         }
     }
 }

@@ -9,8 +9,8 @@ namespace Ixrodor {
         private static readonly object syncRoot = new object();
         private static HttpPostingContext defaultContext;
 
-        // 保存先。既定はプログラムのフォルダ
-        public static string FilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "posting.dat");
+        // 保存先: プログラムのフォルダ (preferences.xml の隣)
+        private static readonly string filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "posting.dat");
 
         public static HttpPostingContext Default {
             get {
@@ -23,14 +23,19 @@ namespace Ixrodor {
             }
         }
 
-        // 既定の状態をファイルに保存し、次の起動で読み戻す
+        // 既定の状態をファイルに保存し、次の起動で読み戻す。
+        // 書き込めなくても呼び手 (書き込み窓の UI スレッド、終了時) を止めない: Preferences.Write と同じ
         public static void Save() {
             lock (syncRoot) {
                 if (defaultContext == null) {
                     return;
                 }
-                using (var stream = new FileStream(FilePath, FileMode.Create)) {
-                    new BinaryFormatter().Serialize(stream, defaultContext.Cookies);
+                try {
+                    using (var stream = new FileStream(filePath, FileMode.Create)) {
+                        new BinaryFormatter().Serialize(stream, defaultContext.Cookies);
+                    }
+                } catch (IOException) {
+                } catch (UnauthorizedAccessException) {
                 }
             }
         }
@@ -38,7 +43,7 @@ namespace Ixrodor {
         private static HttpPostingContext Load() {
             var context = new HttpPostingContext();
             try {
-                using (var stream = new FileStream(FilePath, FileMode.Open)) {
+                using (var stream = new FileStream(filePath, FileMode.Open)) {
                     context.Cookies = (CookieContainer) new BinaryFormatter().Deserialize(stream);
                 }
             } catch (Exception) {

@@ -11,14 +11,16 @@ namespace Ixrodor {
             this.ArticleDesc = desc;
             this.TypedAuthor = author ?? "";
             // "名前#キー" のトリップはサーバがキーから作るので、戻ってくるまで分からない (null)
+            // 空の名前はサーバが板の既定の名前 (名無しさん等) にするので、これも戻ってくるまで分からない (null)
             var sharp = this.TypedAuthor.IndexOf('#');
-            this.Author = sharp >= 0 ? this.TypedAuthor.Substring(0, sharp) : this.TypedAuthor;
+            var name = sharp >= 0 ? this.TypedAuthor.Substring(0, sharp) : this.TypedAuthor;
+            this.Author = name.Trim().Length > 0 ? name : null;
             this.Mail = mail ?? "";
             this.Body = body;
         }
 
         public ArticleDesc ArticleDesc { get; private set; }
-        // 名前欄 (トリップのキーを除く)
+        // 名前欄 (トリップのキーを除く)。空なら null
         public string Author { get; private set; }
         public string Trip { get; private set; }
         public string Mail { get; private set; }

@@ -91,8 +91,6 @@ namespace Ixrodor {
 
         internal abstract bool TryParseUrl(Uri uri, out BoardDesc? boardDesc, out ArticleDesc? articleDesc);
 
-        internal abstract Uri GetArticleUrl(ArticleKey key);
-
         // 板のスレッド一覧を読む
         internal abstract ArticleInfo[] ReadArticleList(Board board);
 

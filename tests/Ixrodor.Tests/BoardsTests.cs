@@ -62,7 +62,8 @@ namespace Ixrodor.Tests {
             int updates = 0;
             article.OnUpdatedLastCommentNumber += a => updates++;
             var context = new HttpPostingContext();
-            var session = article.Service.CreatePostingSession(article.Desc, "", "sage", new[] { "書き込み", "二行目" });
+            // 空の名前とトリップのキー: どちらもサーバが決める
+            var session = article.Service.CreatePostingSession(article.Desc, "#key", "sage", new[] { "書き込み", "二行目" });
             Assert.Contains("<!-- 2ch_X:cookie -->", session.PostMessage(context, TimeSpan.FromSeconds(10), null));
             Assert.Contains("書きこみが終わりました", session.PostMessage(context, TimeSpan.FromSeconds(10), null));
 
@@ -72,6 +73,10 @@ namespace Ixrodor.Tests {
             Assert.Equal(new[] { "書き込み", "二行目" }, written.Body);
             Assert.Equal(8, contents.Hash.Length);
             Assert.Equal(new[] { 6, 1 }, new[] { article.LastCommentNumber, updates });
+            // PostingForm が知らせるとおりに覚えた書き込みが、戻ってきた自分のコメントと分かる
+            var manager = new PostingManager(null, null);
+            PostingManagerTests.Finish(manager, PostingResult.Success, session.ArticleDesc.Key, 6, session.Author, session.Trip, session.Mail, session.Body);
+            Assert.True(manager.CheckAndRemove(article.Key, new Message(article.Key, contents)));
             Assert.Empty(article.Retrieve());
 
             Assert.Contains("連続投稿ですか？？ 10 sec たたないと書けません", session.PostMessage(context, TimeSpan.FromSeconds(10), null));

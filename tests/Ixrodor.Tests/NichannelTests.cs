@@ -78,7 +78,7 @@ namespace Ixrodor.Tests {
             var epoch = DateTime.UtcNow.AddMinutes(-10);
             Func<int, double, CommentContents> make = (n, seconds) =>
                 new CommentContents(new Comment(n, epoch.AddSeconds(seconds), new[] { "c" + n }, null, CommentType.MessageDat), "a" + n, null, null, epoch.AddSeconds(seconds));
-            var url = DatService.RegisterDataSet(new[] { make(4, 120), make(1, -5), make(3, 0.5), make(2, 0) }, epoch);
+            var url = DatService.RegisterDataSet(new[] { make(4, 120), make(1, -5), make(3, 1), make(2, 0.5) }, epoch);
 
             BoardDesc? bd;
             ArticleDesc? ad;
@@ -86,16 +86,21 @@ namespace Ixrodor.Tests {
             Assert.IsType<DatService>(service);
             var article = service.GetArticle(ad.Value);
             Assert.Null(DatService.LastPlayer);
-            var first = article.Retrieve().Single();
+            Assert.Empty(article.Retrieve());
             var player = DatService.LastPlayer;
             Assert.True(player.Playing);
             Assert.Equal(TimeSpan.FromSeconds(120), player.Duration);
+            // 一時停止は次の読み込みでも続き、再生器は出し直さない (DatPlayPage が取った後に消す)
             player.Pause();
+            DatService.LastPlayer = null;
+            Assert.Empty(article.Retrieve());
+            Assert.Equal(new object[] { false, null }, new object[] { player.Playing, DatService.LastPlayer });
             player.Position = TimeSpan.FromSeconds(0.5);
+            var first = article.Retrieve().Single();
+            player.Position = TimeSpan.FromSeconds(1);
             var second = article.Retrieve().Single();
             Assert.Equal(new[] { "a2", "a3" }, new[] { first, second }.Select(c => service.ExtractCommectContents(article.Key, c).Author));
             Assert.Equal(new[] { 1, 2 }, new[] { first.Number, second.Number });
-            Assert.True(first.Time < second.Time);
 
             player.Position = TimeSpan.FromSeconds(119);
             Assert.Empty(article.Retrieve());

@@ -17,16 +17,16 @@ namespace Ixrodor.Tests {
         }
 
         // PostingForm.OnPostingFinished の受け手 (PostingManager.Show が繋ぐもの)
-        static void Finish(PostingManager manager, PostingResult result, int smallestNumber, params string[] body) {
+        internal static void Finish(PostingManager manager, PostingResult result, ArticleKey key, int smallestNumber, string name, string trip, string mail, string[] body) {
             typeof(PostingManager).GetMethod("form_OnPostingFinished", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(manager, new object[] { result, Thread, smallestNumber, "名無し ", null, "sage", body });
+                .Invoke(manager, new object[] { result, key, smallestNumber, name, trip, mail, body });
         }
 
         [Fact]
         public void OwnPostIsRecognisedOnceAndRepliesToItAreFlagged() {
             var manager = new PostingManager(null, null);
-            Finish(manager, PostingResult.RejectByContinuesPost, 1, "拒否された");
-            Finish(manager, PostingResult.Success, 10, "こんにちは ", "", "二行目");
+            Finish(manager, PostingResult.RejectByContinuesPost, Thread, 1, "名無し ", null, "sage", new[] { "拒否された" });
+            Finish(manager, PostingResult.Success, Thread, 10, "名無し ", null, "sage", new[] { "こんにちは ", "", "二行目" });
 
             Assert.False(manager.CheckAndRemove(Thread, NewMessage(Thread, 5, "名無し", "拒否された")));
             Assert.False(manager.CheckAndRemove(Thread, NewMessage(Thread, 9, "名無し", "こんにちは", "二行目")));

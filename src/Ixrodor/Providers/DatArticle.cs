@@ -8,6 +8,7 @@ namespace Ixrodor.Providers {
         // 渡したコメント → 登録されたコメント
         private readonly Dictionary<Comment, CommentContents> sources = new Dictionary<Comment, CommentContents>();
         private int number;
+        private bool started;
 
         internal DatArticle(Service service, ArticleDesc desc, CommentContents[] comments, DateTime epoch)
             : base(service, desc, int.MaxValue) {
@@ -23,7 +24,8 @@ namespace Ixrodor.Providers {
         // 初めて読まれたとき (実況窓が始まったとき) に再生を始め、再生器を DatService.LastPlayer に出す
         public override Comment[] Retrieve() {
             lock (this.retrieveLock) {
-                if (this.number == 0 && !this.Player.Playing) {
+                if (!this.started) {
+                    this.started = true;
                     this.Player.Play();
                     DatService.LastPlayer = this.Player;
                 }

@@ -33,7 +33,7 @@ namespace Ixrodor.Providers {
             lock (dataSets) {
                 var key = (++serial).ToString();
                 dataSets.Add(key, new DataSet { Comments = comments, Epoch = epoch });
-                return Instance.GetArticleUrl(new ArticleKey(boardKey, key));
+                return new Uri("http://" + Host + "/test/read.cgi/" + BoardName + "/" + key + "/");
             }
         }
 
@@ -67,16 +67,12 @@ namespace Ixrodor.Providers {
                     }
                 }
                 var key = new ArticleKey(boardKey, m.Groups["key"].Value);
-                articleDesc = new ArticleDesc(key, GetArticleUrl(key));
+                articleDesc = new ArticleDesc(key);
             } else if (uri.AbsolutePath.Trim('/') != BoardName) {
                 return true;
             }
-            boardDesc = new BoardDesc(boardKey, boardKey.PermanentUrl);
+            boardDesc = new BoardDesc(boardKey);
             return true;
-        }
-
-        internal override Uri GetArticleUrl(ArticleKey key) {
-            return new Uri("http://" + Host + "/test/read.cgi/" + BoardName + "/" + key.Name + "/");
         }
 
         // 登録されているデータセット

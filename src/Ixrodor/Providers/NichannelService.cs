@@ -34,21 +34,17 @@ namespace Ixrodor.Providers {
             if (m.Success) {
                 var board = new BoardKey(host, m.Groups["board"].Value);
                 var key = new ArticleKey(board, m.Groups["key"].Value);
-                boardDesc = new BoardDesc(board, board.PermanentUrl);
-                articleDesc = new ArticleDesc(key, GetArticleUrl(key));
+                boardDesc = new BoardDesc(board);
+                articleDesc = new ArticleDesc(key);
                 return true;
             }
             m = boardUrlPattern.Match(uri.AbsolutePath);
             if (m.Success && m.Groups["board"].Value != "test") {
                 var board = new BoardKey(host, m.Groups["board"].Value);
-                boardDesc = new BoardDesc(board, board.PermanentUrl);
+                boardDesc = new BoardDesc(board);
                 return true;
             }
             return false;
-        }
-
-        internal override Uri GetArticleUrl(ArticleKey key) {
-            return new Uri("http://" + key.Board.Host + "/test/read.cgi/" + key.Board.Name + "/" + key.Name + "/");
         }
 
         // subject.txt を読む: 一行一スレッド "KEY.dat<>TITLE (COUNT)"
@@ -91,7 +87,7 @@ namespace Ixrodor.Providers {
             var request = (HttpWebRequest) WebRequest.Create("http://" + key.Board.Host + "/test/bbs.cgi");
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
-            request.Referer = GetArticleUrl(key).AbsoluteUri;
+            request.Referer = "http://" + key.Board.Host + "/test/read.cgi/" + key.Board.Name + "/" + key.Name + "/";
             request.CookieContainer = context.Cookies;
             request.Proxy = proxy;
             request.Timeout = (int) timeout.TotalMilliseconds;
