@@ -136,8 +136,10 @@ namespace Ixrodor {
                     }
                 }
             }
-            if (updated && this.OnUpdatedLastCommentNumber != null) {
-                this.OnUpdatedLastCommentNumber(this);
+            // 書き込み窓は UI スレッドで外すので、一度読んだものを呼ぶ
+            var handler = this.OnUpdatedLastCommentNumber;
+            if (updated && handler != null) {
+                handler(this);
             }
             return newComments.ToArray();
         }
