@@ -10,8 +10,8 @@ using System.Text;
 
 namespace Ixrodor.Advertise.Amazon {
     public class AmazonClient {
-        // 要求を送る先。App.config の AmazonEndpoint、無ければこのマシン
-        public static string Endpoint = ConfigurationManager.AppSettings["AmazonEndpoint"] ?? "http://127.0.0.1:8080/onca/xml";
+        // 要求を送る先 (App.config の AmazonEndpoint)
+        public static string Endpoint = ConfigurationManager.AppSettings["AmazonEndpoint"];
 
         private readonly string accessKeyId;
         private readonly string secretAccessKey;

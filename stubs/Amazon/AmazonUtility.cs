@@ -14,7 +14,7 @@ using Ixrodor.Advertise.Amazon.DataModel;
 namespace Ixrodor.Advertise.Amazon {
     public static class AmazonUtility {
         // カタログの場所。既定はプログラムのフォルダの Amazon/catalogue.xml
-        public static string CataloguePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Amazon", "catalogue.xml");
+        private static readonly string CataloguePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Amazon", "catalogue.xml");
 
         // ItemId (ASIN) の商品を引き、結果を callback に渡す。答えられなければ null を渡す
         public static void FetchItemLookupResponse(Uri url, Action<ItemLookupResponse> callback) {

@@ -6,8 +6,8 @@ namespace Ixrodor.Providers.Twitter {
     public static class TwitterService {
         private static OAuthAccessInfo accessInfo = new OAuthAccessInfo();
 
-        // 認証ページの URL。App.config の TwitterAuthorizeUrl、無ければこのマシン
-        public static string AuthorizeUrl = ConfigurationManager.AppSettings["TwitterAuthorizeUrl"] ?? "http://127.0.0.1:8080/oauth/authorize";
+        // 認証ページの URL (App.config の TwitterAuthorizeUrl)
+        public static string AuthorizeUrl = ConfigurationManager.AppSettings["TwitterAuthorizeUrl"];
 
         // 連携中のアカウント。未連携なら AccessToken が空 (null にはならない)
         public static OAuthAccessInfo AccessInfo {
