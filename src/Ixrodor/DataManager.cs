@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -31,6 +32,8 @@ namespace Ixrodor {
             new Dictionary<string, Func<DataManager, string, string, string[], string>>();
         // 流したコメントの番号 (自分の取得と P2P で同じコメントを二度流さない)
         private readonly Dictionary<ArticleKey, HashSet<int>> delivered = new Dictionary<ArticleKey, HashSet<int>>();
+        // 一度でも取得したスレッド (取得ループだけが触る)
+        private readonly HashSet<ArticleKey> fetched = new HashSet<ArticleKey>();
         private readonly ManualResetEvent stopEvent = new ManualResetEvent(false);
         private Thread fetchThread;
         private volatile bool stopping;
@@ -137,8 +140,10 @@ namespace Ixrodor {
                 var failed = false;
                 try {
                     this.ChannelManager.Update();
-                } catch (WebException ex) {
-                    Console.WriteLine("DataManager: " + ex.Message);
+                } catch (Exception ex) {
+                    // 通信の失敗 (WebException、読み途中で切れた IOException) や窓のハンドラの例外で
+                    // 取得ループを (プログラムごと) 落とさない
+                    Console.WriteLine("DataManager: " + ex);
                     failed = true;
                 }
                 foreach (var article in this.ChannelManager.GetMonitoringArticles()) {
@@ -164,10 +169,18 @@ namespace Ixrodor {
                     .Select(number => article.FindComment(number))
                     .Where(comment => comment != null)
                     .ToArray();
-            } catch (WebException ex) {
+            } catch (Exception ex) {
+                if (!(ex is WebException || ex is IOException)) {
+                    throw;
+                }
                 Interlocked.Increment(ref this.errorCount);
-                this.ChannelManager.Retrieved(article, ex);
+                this.ChannelManager.Retrieved(article, ex as WebException);
                 return false;
+            }
+            // この窓の初めての取得で拾った分は、別の窓が先に読んでいても履歴として流す
+            // (書き込みとして流すと遅延の測定や画像の取得、P2P の中継が昔のコメントに及ぶ)
+            if (this.fetched.Add(article.Key)) {
+                comments = comments.Select(AsHistory).ToArray();
             }
             Interlocked.Increment(ref this.fetchCount);
             this.lastFetch = Chronos.UtcNow;
@@ -184,6 +197,15 @@ namespace Ixrodor {
             }
             this.ChannelManager.Retrieved(article, null);
             return true;
+        }
+
+        private static Comment AsHistory(Comment comment) {
+            if (!comment.Type.IsWritten()) {
+                return comment;
+            }
+            return new Comment(comment.Number, comment.Time, comment.Body, comment.Attribute, CommentType.FirstRetrieve) {
+                ArticleTitle = comment.ArticleTitle,
+            };
         }
 
         private bool IsDelivered(ArticleKey key, int number) {

@@ -119,6 +119,12 @@ namespace Ixrodor {
         }
 
         private static void Process(Request request) {
+            // 取り出した直後に取り消されたもの (依頼主はもう破棄されている) には前処理も呼ばない
+            lock (queue) {
+                if (request.Cancelled) {
+                    return;
+                }
+            }
             if (request.Preprocess != null && !request.Preprocess(request.Url, request.UserInfo, IsServerDown(request.Url))) {
                 return;
             }

@@ -55,9 +55,9 @@ namespace Ixrodor.Tests {
                 a.StartFetch(bbs.OpenArticle(key));
                 PipelineTests.WaitFor(() => firsts == 2);
                 DataManager.MinRetrieveInterval = 60;
+                var status = new Dictionary<string, string>();
                 try {
                     b.StartFetch(bbs.OpenArticle(key));
-                    var status = new Dictionary<string, string>();
                     PipelineTests.WaitFor(() => { b.ReportStatus(status, SubsystemType.Database); return status["DB/FETCHES"] == "1"; });
                     bbs.Write(key, "中継されるレス");
                     PipelineTests.WaitFor(() => fromPeers.Count == 1);
@@ -71,12 +71,11 @@ namespace Ixrodor.Tests {
                 PipelineTests.WaitFor(() => ads.Count == 1);
                 Assert.Equal("ASIN B000TEST01 名無し おすすめ " + key + " 1", ads[0]);
 
+                // 相手が抜けると、残った側は繋がっているピアが無いので 0 を返す
                 a.Dispose();
+                PipelineTests.WaitFor(() => { b.ReportStatus(status, SubsystemType.Core); return status["P2P/PEERS"] == "0"; });
+                Assert.Equal(0, b.PeerManager.AdvertiseProduct("ASIN", "B000TEST01", "", "", "", new ArticleKey[0]));
                 b.Dispose();
-                var alone = Peer(bbs, bbs.OpenArticle(key), 0, "");
-                alone.StartPeering();
-                Assert.Equal(0, alone.PeerManager.AdvertiseProduct("ASIN", "B000TEST01", "", "", "", new ArticleKey[0]));
-                alone.Dispose();
             }
         }
     }

@@ -52,11 +52,11 @@ namespace Ixrodor.Tests {
                 Assert.Equal(new[] { "一番目", "二番目", "三番目" }, received.Skip(3).Select(c => string.Join("", c.Body).Trim()));
                 Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, enqueued);
                 Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, scheduled.Select(s => s.Key.Number));
-                // 書き込みは書かれた時刻 + 遅延に流れる
+                // 一度に取れた書き込みも、書かれた時刻 + 遅延 (いちばん遅れて届いたレスの遅れ) に一秒おきに流れる
                 var delay = scheduler.CurrentDelay;
-                Assert.True(delay > TimeSpan.Zero && delay < TimeSpan.FromSeconds(5), delay.ToString());
+                Assert.InRange(delay.TotalSeconds, 2, 8);
                 foreach (var s in scheduled.Skip(3)) {
-                    Assert.InRange(s.Value.TotalSeconds, delay.TotalSeconds - 0.3, delay.TotalSeconds + 0.5);
+                    Assert.InRange(s.Value.TotalSeconds, delay.TotalSeconds - 0.05, delay.TotalSeconds + 1);
                 }
 
                 var status = new Dictionary<string, string>();
@@ -69,27 +69,34 @@ namespace Ixrodor.Tests {
             }
         }
 
+        // 後から開いた窓は、先の窓が書き込みとして読んだ分も履歴として受け取る
         [Fact]
         public void TwoWindowsOnOneThreadEachReceiveEveryComment() {
             using (var bbs = new StandInBoard()) {
                 var key = bbs.WriteThread(60, "実況スレ Part1", 3);
                 var article = bbs.OpenArticle(key);
                 var managers = new[] { new DataManager(bbs.OpenBoard()), new DataManager(bbs.OpenBoard()) };
-                var received = new[] { new List<int>(), new List<int>() };
+                var received = new[] { new List<string>(), new List<string>() };
                 for (int i = 0; i < 2; i++) {
                     var numbers = received[i];
                     managers[i].PrepareFetchForArticle(article.Key);
-                    managers[i].OnReceiveComment += (k, c) => { lock (numbers) numbers.Add(c.Number); };
-                    managers[i].StartFetch(article);
+                    managers[i].OnReceiveComment += (k, c) => { lock (numbers) numbers.Add(c.Number + " " + c.Type); };
                 }
-                WaitFor(() => received.All(r => r.Count == 3));
+                managers[0].StartFetch(article);
+                WaitFor(() => received[0].Count == 3);
                 bbs.Write(key, "四番目");
-                WaitFor(() => received.All(r => r.Count == 4));
+                WaitFor(() => received[0].Count == 4);
+                managers[1].StartFetch(article);
+                WaitFor(() => received[1].Count == 4);
+                bbs.Write(key, "五番目");
+                WaitFor(() => received.All(r => r.Count == 5));
                 foreach (var manager in managers) {
                     manager.ShutdownAsync();
                     manager.WaitForShutdown();
                 }
-                Assert.All(received, r => Assert.Equal(new[] { 1, 2, 3, 4 }, r));
+                var history = Enumerable.Range(1, 3).Select(n => n + " FirstRetrieve");
+                Assert.Equal(history.Concat(new[] { "4 Written", "5 Written" }), received[0]);
+                Assert.Equal(history.Concat(new[] { "4 FirstRetrieve", "5 Written" }), received[1]);
             }
         }
 
@@ -132,7 +139,7 @@ namespace Ixrodor.Tests {
             prepare(manager);
             manager.ChannelManager.MonitoringThreadCount = 2;
             MonitoringArticle[] candidates = null;
-            manager.ChannelManager.OnUpdateMonitoringStatus += (c, m) => { if (c.Length > 0) candidates = c; };
+            manager.ChannelManager.OnUpdateMonitoringStatus += (c, m) => candidates = c;
             manager.StartFetch(bbs.OpenArticle(start));
             WaitFor(() => candidates != null);
             manager.Dispose();

@@ -43,9 +43,10 @@ namespace Ixrodor.Tests {
             return key;
         }
 
-        // 今の時刻で書き込む
+        // 一秒おきに書かれ、最後のレスが今の時刻になるよう書き込む (一度に取得されるまとまり)
         public void Write(string key, params string[] bodies) {
-            Append(key, bodies.Select(b => Line(DateTime.UtcNow, b, "")).ToArray());
+            var now = DateTime.UtcNow;
+            Append(key, bodies.Select((b, i) => Line(now.AddSeconds(i - bodies.Length + 1), b, "")).ToArray());
         }
 
         public void Remove(string key) {

@@ -26,7 +26,8 @@ namespace Ixrodor.Providers {
         private ArticleKey fixedKey;
         private string seriesName;
         private string filter;
-        private MonitoringArticle[] candidates = new MonitoringArticle[0];
+        // 自動で最初にスレ一覧を読むまでは null (Status は「処理を待っています」と出す)
+        private MonitoringArticle[] candidates;
         private DateTime? lastRefresh;
 
         internal ThreadManager(Board board) {
@@ -65,7 +66,7 @@ namespace Ixrodor.Providers {
         }
 
         internal int CandidateCount {
-            get { return this.candidates.Length; }
+            get { return this.candidates != null ? this.candidates.Length : 0; }
         }
 
         internal bool IsMonitoring(ArticleKey key) {
@@ -108,7 +109,7 @@ namespace Ixrodor.Providers {
 
         // 取得を始めるスレッド。スレ固定ならそのスレッド、自動なら候補に入っていれば最初の監視先になる
         internal void Start(Article article) {
-            if (this.mode == Mode.Article || IsCandidate(article.Key, article.Title)) {
+            if (IsCandidate(article.Key, article.Title)) {
                 Join(article);
             }
             RaiseStatus();
@@ -164,6 +165,8 @@ namespace Ixrodor.Providers {
 
         private bool IsCandidate(ArticleKey key, string title) {
             switch (this.mode) {
+                case Mode.Article:
+                    return key == this.fixedKey;
                 case Mode.Series:
                     return SeriesName(title) == this.seriesName;
                 case Mode.Filter:

@@ -22,6 +22,8 @@ namespace Ixrodor.Providers.P2P {
         private static readonly TimeSpan RedialInterval = TimeSpan.FromSeconds(30);
         private const int ConnectTimeout = 5000;
         private const int GreetingTimeout = 10000;
+        // 読まなくなった相手への書き込みで、取得ループや UI のスレッドを止めない
+        private const int SendTimeout = 10000;
 
         private static string peers = ConfigurationManager.AppSettings["P2pPeers"];
 
@@ -236,45 +238,53 @@ namespace Ixrodor.Providers.P2P {
 
         private void Dial(IPEndPoint target) {
             var client = new TcpClient();
+            Peer peer;
             try {
                 var result = client.BeginConnect(target.Address, target.Port, null, null);
                 if (!result.AsyncWaitHandle.WaitOne(ConnectTimeout)) {
                     throw new SocketException((int) SocketError.TimedOut);
                 }
                 client.EndConnect(result);
-            } catch (SocketException ex) {
+                // 繋がってすぐ切られると Open も失敗する
+                peer = Open(client);
+            } catch (Exception ex) {
+                if (!(ex is SocketException || ex is InvalidOperationException)) {
+                    throw;
+                }
                 client.Close();
                 RaiseHandshakeFailed(target, HandshakePhase.Connect, ex.Message);
                 return;
             }
-            var peer = Open(client);
             peer.DialedEndPoint = target;
             Send(peer, Format("HELLO", ProtocolVersion.ToString(), ProgramVersion.ToString(), this.peerId.ToString()));
             StartReading(peer, "WELCOME");
         }
 
+        // I/O スレッドで呼ばれる。Dispose で止めた待ち受けや、繋がってすぐ切られた相手の例外はここで止める
         private void Accepted(IAsyncResult result) {
-            TcpClient client;
+            TcpClient client = null;
             try {
                 client = this.listener.EndAcceptTcpClient(result);
-            } catch (Exception ex) {
-                if (ex is ObjectDisposedException || ex is SocketException || ex is InvalidOperationException) {
+                if (!this.stopping) {
+                    this.listener.BeginAcceptTcpClient(Accepted, null);
+                    StartReading(Open(client), "HELLO");
                     return;
                 }
-                throw;
+            } catch (Exception ex) {
+                if (!(ex is ObjectDisposedException || ex is SocketException || ex is InvalidOperationException)) {
+                    throw;
+                }
             }
-            if (this.stopping) {
+            if (client != null) {
                 client.Close();
-                return;
             }
-            this.listener.BeginAcceptTcpClient(Accepted, null);
-            StartReading(Open(client), "HELLO");
         }
 
         private static Peer Open(TcpClient client) {
             var stream = client.GetStream();
             var encoding = new UTF8Encoding(false);
             client.ReceiveTimeout = GreetingTimeout;
+            client.SendTimeout = SendTimeout;
             return new Peer {
                 Client = client,
                 Reader = new StreamReader(stream, encoding),
@@ -336,6 +346,10 @@ namespace Ixrodor.Providers.P2P {
                 return false;
             }
             lock (this.connected) {
+                // Dispose の後に済んだ挨拶は捨てる (相手に死んだ接続を残さない)
+                if (this.stopping) {
+                    return false;
+                }
                 if (remoteId == this.peerId || this.connected.Any(p => p.RemoteId == remoteId)) {
                     RaiseHandshakeFailed(peer.RemoteEndPoint, HandshakePhase.Identity, remoteId.ToString());
                     return false;
