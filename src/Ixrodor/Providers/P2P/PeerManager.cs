@@ -232,8 +232,10 @@ namespace Ixrodor.Providers.P2P {
             } while (!this.stopEvent.WaitOne(1000));
         }
 
+        // 自分の待ち受けポート。待ち受けに失敗した窓でも、そのポートは同じ PeerId の別の窓が使っている
+        // (繋いでも自分自身として断られ、挨拶の失敗が積もるだけ)
         private bool IsOwnEndPoint(IPEndPoint target) {
-            return this.listener != null && target.Port == this.receivingPort && IPAddress.IsLoopback(target.Address);
+            return this.receivingPort > 0 && target.Port == this.receivingPort && IPAddress.IsLoopback(target.Address);
         }
 
         private void Dial(IPEndPoint target) {
