@@ -62,6 +62,19 @@ namespace Ixrodor.Tests {
             }
         }
 
+        // メッセージはキャンバス全体を自分の大きさへ描くので、使い回しても求めた大きさちょうどで貸す
+        [Fact]
+        public void BitmapCacheLendsCanvasesOfTheAskedSizeAndReusesReturnedOnes() {
+            using (var device = new GdiDevice())
+            using (var cache = new BitmapCache(device)) {
+                var first = cache.LeaseBitmap(203, 41);
+                Assert.Equal(new Size(203, 41), first.Size);
+                cache.ReturnBitmap(first);
+                Assert.Equal(new Size(150, 41), cache.LeaseBitmap(150, 41).Size);
+                Assert.Same(first, cache.LeaseBitmap(203, 41));
+            }
+        }
+
         sealed class Box : Visualet {
             readonly Color color; readonly Rectangle place; readonly List<string> log; readonly string name;
             public bool Alive = true;

@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Ixrodor.Tests {
     public class OverlayTests {
-        // A comment crossing the screen right to left as NicoFrame moves it, 400 px/s from rc at t0.
+        // A comment crossing the screen right to left as NicoFrame moves it, 40 px/s from rc at t0
+        // (slow, so the rows it blocks stay blocked for seconds on a loaded machine).
         class Moving : DynamicFrame {
             readonly Rectangle rc;
             readonly long t0;
@@ -14,7 +15,7 @@ namespace Ixrodor.Tests {
             public override Size MaxSize { get { return rc.Size; } }
             public override Rectangle GetLocation(long time) {
                 var loc = rc;
-                loc.X -= (int)(400 * (time - t0) / Kernel32.PerformanceFrequency);
+                loc.X -= (int)(40 * (time - t0) / Kernel32.PerformanceFrequency);
                 return loc;
             }
         }
@@ -34,8 +35,8 @@ namespace Ixrodor.Tests {
             var canvas = new DynamicCanvas();
             canvas.Add(new Moving(canvas, new Rectangle(0, 0, 300, 40), now));
             canvas.Add(new Moving(canvas, new Rectangle(100, 40, 300, 30), now));
-            // Ten seconds ago: it has left the row by now.
-            canvas.Add(new Moving(canvas, new Rectangle(0, 70, 300, 50), now - 10 * Kernel32.PerformanceFrequency));
+            // Sixty seconds ago: it has left the row by now.
+            canvas.Add(new Moving(canvas, new Rectangle(0, 70, 300, 50), now - 60 * Kernel32.PerformanceFrequency));
 
             var placed = Locate(new Rectangle(50, 0, 200, 40), canvas);
             Assert.Equal(70, placed.Y);

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 namespace Ixrodor.Gfx {
     /// <summary>
-    /// メッセージ用キャンバスの使い回し。貸し出すキャンバスは求めた大きさ以上で、32 ピクセル単位に切り上げて作ります。
+    /// メッセージ用キャンバスの使い回し。メッセージはキャンバス全体 (Size) を自分の大きさへ描くので、
+    /// 貸し出すキャンバスは求めた大きさちょうどです。
     /// </summary>
     public class BitmapCache : IDisposable {
-        private const int Granularity = 32;
         private const int MaxPooled = 64;
 
         private readonly Device device;
@@ -17,44 +17,37 @@ namespace Ixrodor.Gfx {
             this.device = device;
         }
 
-        // 求めた大きさ以上のキャンバスのうち最も小さいものを貸し出す。無ければ作る
+        // 同じ大きさの溜めたキャンバスがあれば貸し出す。無ければ作る
         public Canvas LeaseBitmap(int minWidth, int minHeight) {
             lock (this.pool) {
-                int best = -1;
-                long bestArea = long.MaxValue;
-                for (int i = 0; i < this.pool.Count; i++) {
-                    var size = this.pool[i].Size;
-                    if (size.Width < minWidth || size.Height < minHeight) {
-                        continue;
-                    }
-                    long area = (long) size.Width * size.Height;
-                    if (area < bestArea) {
-                        best = i;
-                        bestArea = area;
-                    }
-                }
-                if (best >= 0) {
-                    var canvas = this.pool[best];
-                    this.pool.RemoveAt(best);
+                int index = this.pool.FindIndex(c => c.Size.Width == minWidth && c.Size.Height == minHeight);
+                if (index >= 0) {
+                    var canvas = this.pool[index];
+                    this.pool.RemoveAt(index);
                     return canvas;
                 }
             }
-            return this.device.CreateCanvas(RoundUp(minWidth), RoundUp(minHeight));
+            return this.device.CreateCanvas(minWidth, minHeight);
         }
 
         public Canvas CreateCompatibleBitmap(int width, int height) {
             return this.device.CreateCanvas(width, height);
         }
 
-        // 返されたキャンバスを溜める。破棄の後や溜めすぎの時は破棄する
+        // 返されたキャンバスを溜める。溜めすぎの時は一番古いものを、破棄の後は返されたものを破棄する
         public void ReturnBitmap(Canvas canvas) {
+            Canvas oldest = canvas;
             lock (this.pool) {
-                if (!this.disposed && this.pool.Count < MaxPooled) {
+                if (!this.disposed) {
                     this.pool.Add(canvas);
-                    return;
+                    oldest = null;
+                    if (this.pool.Count > MaxPooled) {
+                        oldest = this.pool[0];
+                        this.pool.RemoveAt(0);
+                    }
                 }
             }
-            canvas.Dispose();
+            Utility.DisposeIfNotNull(oldest);
         }
 
         public void Dispose() {
@@ -67,11 +60,6 @@ namespace Ixrodor.Gfx {
             foreach (var canvas in canvases) {
                 canvas.Dispose();
             }
-        }
-
-        private static int RoundUp(int value) {
-            value = Math.Max(value, 1);
-            return (value + Granularity - 1) / Granularity * Granularity;
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Ixrodor.Win32 {
 
         public const uint SWP_NOSIZE = 0x01;
         public const uint SWP_NOMOVE = 0x02;
-        public const uint SWP_NOZORDER = 0x04;
         public const uint SWP_NOACTIVATE = 0x10;
 
         public static readonly IntPtr HWND_TOP = IntPtr.Zero;

@@ -1,15 +1,6 @@
 namespace Ixrodor.Win32 {
     // ShowWindow / ShowWindowAsync の nCmdShow の値
     public enum WindowShowStyle {
-        Hide = 0,
-        ShowNormal = 1,
-        ShowMinimized = 2,
-        ShowMaximized = 3,
-        ShowNoActivate = 4,
-        Show = 5,
-        Minimize = 6,
-        ShowMinNoActive = 7,
-        ShowNA = 8,
         Restore = 9,
     }
 }

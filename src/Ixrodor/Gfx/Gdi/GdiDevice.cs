@@ -7,8 +7,13 @@ namespace Ixrodor.Gfx.Gdi {
         private readonly Toolkit toolkit;
 
         public GdiDevice() {
+            string family;
+            // SystemFonts は呼ぶたびに新しい Font を作る
+            using (var font = SystemFonts.MessageBoxFont) {
+                family = font.FontFamily.Name;
+            }
             this.toolkit = new Toolkit(
-                new GdiTextFormat(SystemFonts.MessageBoxFont.FontFamily.Name, FontWeight.Bold, 12f),
+                new GdiTextFormat(family, FontWeight.Bold, 12f),
                 new GdiBrush(Color.Black),
                 new GdiBrush(Color.White),
                 new GdiBrush(Color.DarkGray),
