@@ -171,14 +171,21 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 
 		/// <summary>
 		/// Called on the scheduler thread as each message is queued, after OverlayForm has marked
-		/// own posts and replies to them. Others' comments go through the NG filters of the
-		/// overlay mode; then anchors (when RemoveAnchors is set) and URLs are taken out of each
-		/// line, and blank lines dropped (RemoveBlankLines). Setting message to null drops it:
-		/// when nothing is left, or when more lines than MaxNumberOfLines remain (such comments,
-		/// when they are text art, are shown by the AsciiArt visualet instead).
+		/// own posts and replies to them. Setting message to null drops it. A thread's history,
+		/// read when the thread is joined, is dropped once its time to show has passed (timeover),
+		/// as the image and text-art visualets also take written comments only. Others' comments
+		/// go through the NG filters of the overlay mode; then anchors (when RemoveAnchors is set)
+		/// and URLs are taken out of each line, and blank lines dropped (RemoveBlankLines). The
+		/// message is dropped when nothing is left, or when more lines than MaxNumberOfLines
+		/// remain (such comments, when they are text art, are shown by the AsciiArt visualet).
 		/// </summary>
 		public void EnqueueMessage( ref Ixrodor.Message message, bool timeover )
 		{
+			if ( timeover && message.Type.IsFirstRetrieve() ) {
+				message = null;
+				return;
+			}
+
 			if ( !message.MyComment ) {
 				Program.Preferences.NgSettings.ProcessMessage( LiveChatMode.Overlay, ref message );
 				if ( message == null )
