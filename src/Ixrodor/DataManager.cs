@@ -51,12 +51,14 @@ namespace Ixrodor {
             this.Board = board;
             this.Service = board.Service;
             this.ChannelManager = new ThreadManager(board);
+            // P2P を使わない窓の節点: 網に加わらないので、商品の紹介は誰にも届かない (0 を返す)
+            this.PeerManager = new PeerManager(Guid.Empty);
         }
 
         public Board Board { get; private set; }
         public Service Service { get; private set; }
         public ThreadManager ChannelManager { get; private set; }
-        // PreparePeer までは null
+        // PreparePeer で網に加わる節点に替わる
         public PeerManager PeerManager { get; private set; }
 
         // 新しいコメント (取得したスレッドの、または P2P で届いた)
@@ -239,9 +241,7 @@ namespace Ixrodor {
         public void ShutdownAsync() {
             this.stopping = true;
             this.stopEvent.Set();
-            if (this.PeerManager != null) {
-                this.PeerManager.Dispose();
-            }
+            this.PeerManager.Dispose();
         }
 
         public void WaitForShutdown() {
@@ -277,7 +277,7 @@ namespace Ixrodor {
                         .Select(a => a.Key + " (" + a.LastCommentNumber + ")"));
                     break;
                 case SubsystemType.Core:
-                    status["P2P/PEERS"] = this.PeerManager != null ? this.PeerManager.PeerCount.ToString(CultureInfo.InvariantCulture) : "off";
+                    status["P2P/PEERS"] = this.PeerManager.PeerCount.ToString(CultureInfo.InvariantCulture);
                     foreach (var pair in QueryHandlers()) {
                         string answer;
                         try {

@@ -66,6 +66,8 @@ namespace Ixrodor.Tests {
                 Assert.Equal("6", status["DB/COMMENTS"]);
                 Assert.Equal("mode=test", status["UI/LIVEMODE"]);
                 Assert.Equal("path=TEST/GLOBAL", status["TEST/GLOBAL"]);
+                // P2P を使わない窓でも商品の紹介は「届かなかった」(0) と答える
+                Assert.Equal(0, manager.PeerManager.AdvertiseProduct("ASIN", "B000TEST01", "", "", "", new ArticleKey[0]));
             }
         }
 
