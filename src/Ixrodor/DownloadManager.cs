@@ -136,11 +136,10 @@ namespace Ixrodor {
                     if (request.Cancelled) {
                         return;
                     }
-                    request.WebRequest = (HttpWebRequest) WebRequest.Create(request.Url);
+                    request.WebRequest = NetUtility.CreateRequest(request.Url);
                 }
                 request.WebRequest.Timeout = Timeout;
                 request.WebRequest.ReadWriteTimeout = Timeout;
-                request.WebRequest.Proxy = ProxyUtil.ReadProxy;
                 response = (HttpWebResponse) request.WebRequest.GetResponse();
                 using (var stream = response.GetResponseStream())
                 using (var buffer = new MemoryStream()) {
