@@ -28,6 +28,7 @@ namespace Ixrodor.Frontend.HomeWindow {
             if (this.service == null || this.bdesc == null) {
                 MessageBox.Show(this.main, "対応していない URL です。", "エラー");
                 Application.Current.Shutdown();
+                return;
             }
             // Options are matched after lowercasing, so "/List" and "-list" both count. When
             // several are given, only the first in the order list, overlay, balloon, bbs takes

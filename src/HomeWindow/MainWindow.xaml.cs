@@ -415,7 +415,9 @@ namespace Ixrodor.Frontend.HomeWindow
 				// 有効期限切れの画像フォルダを取得
 				var expired = ImageFileManager.GetExpiredDirectories(Program.Preferences.DaysToHoldSavedImages);
 
-				if (expired.Length > 0 && !Program.Preferences.AllowToDeleteImagesWithoutConfirm) {
+				if (expired.Length > 0 && Program.Preferences.AllowToDeleteImagesWithoutConfirm) {
+					ImageFileManager.DeleteExpiredDirectories(expired, Program.Preferences.DeleteImagesCompletely);
+				} else if (expired.Length > 0) {
 					string msg;
 					// Placeholder 0 is the number of expired folders and 1 the retention days.
 					msg = string.Format("保存から{1}日間経過した画像フォルダが{0}日分あります。" + Environment.NewLine, expired.Length, Program.Preferences.DaysToHoldSavedImages);

@@ -17,11 +17,19 @@ namespace Ixrodor {
         // 最新版の番号を置いたテキストのアドレス (App.config の LatestVersionUrl)
         public static string LatestVersionUrl { get; set; }
 
-        // 最新版の番号 ("1.2.3.4")
+        // 最新版の番号 ("1.2.3.4")。読めなければ null
         public static string GetLatestApplicationVersion() {
-            using (var response = CreateRequest(LatestVersionUrl).GetResponse())
-            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.ASCII)) {
-                return reader.ReadToEnd().Trim();
+            try {
+                using (var response = CreateRequest(LatestVersionUrl).GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream(), Encoding.ASCII)) {
+                    return reader.ReadToEnd().Trim();
+                }
+            }
+            catch (WebException) {
+                return null;
+            }
+            catch (IOException) {
+                return null;
             }
         }
 

@@ -1,3 +1,6 @@
+using System.IO;
+using System.Net;
+
 namespace Ixrodor {
     // 最新のスナップショット (プロバイダの板一覧、板のスレッド一覧) を持つ
     public abstract class SnapshotContainer<T> where T : class {
@@ -12,11 +15,19 @@ namespace Ixrodor {
             get { return this.latest; }
         }
 
-        // 最新のスナップショットを返す。まだ無ければ取得する
+        // 最新のスナップショットを返す。まだ無ければ取得し、取得できなければ null
         public T QueryLatestSnapshot() {
             lock (this.fetchLock) {
                 if (this.latest == null) {
-                    this.latest = Fetch();
+                    try {
+                        this.latest = Fetch();
+                    }
+                    catch (WebException) {
+                        return null;
+                    }
+                    catch (IOException) {
+                        return null;
+                    }
                 }
                 return this.latest;
             }

@@ -107,7 +107,21 @@ namespace Ixrodor.Tests {
         [Fact]
         public void LatestVersionIsReadFromTheConfiguredAddress() {
             NetUtility.LatestVersionUrl = this.fixture.BaseUrl + "version.txt";
-            Assert.Equal(new Version(1, 0, 0, 0), new Version(NetUtility.GetLatestApplicationVersion()));
+            Assert.Equal(new Version(1, 0, 1, 0), new Version(NetUtility.GetLatestApplicationVersion()));
+        }
+
+        [Fact]
+        public void LatestVersionIsNullWhereNothingListens() {
+            NetUtility.LatestVersionUrl = "http://127.0.0.1:" + PeerTests.FreePort() + "/version.txt";
+            Assert.Null(NetUtility.GetLatestApplicationVersion());
+        }
+
+        [Fact]
+        public void BoardWhoseServerDoesNotAnswerHasNoSnapshot() {
+            BoardDesc? bd;
+            ArticleDesc? ad;
+            var board = Service.ParseUrl("http://127.0.0.1:" + PeerTests.FreePort() + "/tv/", out bd, out ad).GetBoard(bd.Value);
+            Assert.Null(board.QueryLatestSnapshot());
         }
     }
 }

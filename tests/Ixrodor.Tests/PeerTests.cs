@@ -9,7 +9,7 @@ using Xunit;
 namespace Ixrodor.Tests {
     [Collection("Pipeline")]
     public class PeerTests {
-        static int FreePort() {
+        internal static int FreePort() {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint) listener.LocalEndpoint).Port;
