@@ -8,7 +8,7 @@ namespace Ixrodor {
     public static class FilterUtility {
         private static readonly char[] separators = { ' ', '　', '\t' };
 
-        // 空白で区切った語がどれも selector の返す文字列のどれかに含まれるものを返す (大文字小文字は区別しない)
+        // 空白で区切った語のどれかが selector の返す文字列のどれかに含まれるものを返す (大文字小文字は区別しない)
         public static IEnumerable<T> FilterCollection<T>(string filterText, IEnumerable<T> collection, Func<T, string[]> selector) {
             return FilterCollection(filterText, collection, text => text, selector);
         }
@@ -21,7 +21,7 @@ namespace Ixrodor {
             }
             return collection.Where(item => {
                 var texts = selector(item).Where(text => text != null).Select(normalizer).ToArray();
-                return words.All(word => texts.Any(text => text.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0));
+                return words.Any(word => texts.Any(text => text.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0));
             });
         }
 

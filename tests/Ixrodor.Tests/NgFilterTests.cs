@@ -64,13 +64,37 @@ namespace Ixrodor.Tests {
         [InlineData(NgTarget.Trip, NgExpressionType.Plain, "Trip", true)]
         [InlineData(NgTarget.Hash, NgExpressionType.Wildcard, "*1234", true)]
         [InlineData(NgTarget.Hash, NgExpressionType.RegularExp, "^1234", false)]
-        [InlineData(NgTarget.Date, NgExpressionType.Plain, "2026/01/02 03:04", true)]
         [InlineData(NgTarget.Date, NgExpressionType.Wildcard, "2026/01/03*", false)]
         [InlineData(NgTarget.Body, NgExpressionType.Plain, "second", true)]
         [InlineData(NgTarget.Body, NgExpressionType.Wildcard, "*LINE", true)]
         [InlineData(NgTarget.Body, NgExpressionType.RegularExp, @"line\d", false)]
         public void MatchesEachTarget(NgTarget target, NgExpressionType type, string expression, bool expected) {
             Assert.Equal(expected, Filter(NgAction.IgnoreComment, target, expression, type).IsMatch(NewMessage("second line")));
+        }
+
+        [Fact]
+        public void DialogChoicesMatchAndRewriteWithoutThrowing() {
+            // 全て: 名前、トリップ、メール、日時、ID、本文のどれか
+            Assert.True(Filter(NgAction.IgnoreComment, NgTarget.All, "Xyz").IsMatch(NewMessage("x")));
+            Assert.True(Filter(NgAction.IgnoreComment, NgTarget.All, "second").IsMatch(NewMessage("second")));
+            Assert.False(Filter(NgAction.IgnoreComment, NgTarget.All, "nothing").IsMatch(NewMessage("x")));
+            // 無い値は空文字列
+            var comment = new Comment(1, null, new[] { "x" }, null, CommentType.Written);
+            var bare = new Message(new ArticleKey(new BoardKey("127.0.0.1:8080", "livetest"), "1"), new CommentContents(comment, null, null, null, null));
+            Assert.True(Filter(NgAction.IgnoreComment, NgTarget.Trip, "^$", NgExpressionType.RegularExp).IsMatch(bare));
+            Assert.False(Filter(NgAction.IgnoreComment, NgTarget.All, "y").IsMatch(bare));
+            // 日時は窓に出るとおりの地方時
+            var shown = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc).ToLocalTime().ToString("yyyy/MM/dd HH:mm");
+            Assert.True(Filter(NgAction.IgnoreComment, NgTarget.Date, shown).IsMatch(NewMessage("x")));
+            // 文字列の削除と置換は本文の一致した部分だけを書き換え、次の条件へ進む
+            var settings = new NgSettings {
+                Filters = new[] {
+                    Filter(NgAction.RemoveText, NgTarget.Body, "spam"),
+                    Filter(NgAction.ReplaceText, NgTarget.Body, "b[a-z]d", NgExpressionType.RegularExp),
+                    Filter(NgAction.IgnoreComment, NgTarget.Body, "spam"),
+                }
+            };
+            Assert.Equal(new[] { "first line", " and あぼーん " }, Run(settings, "spam and bad spam").Body);
         }
 
         [Fact]

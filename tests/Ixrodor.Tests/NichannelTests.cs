@@ -51,11 +51,11 @@ namespace Ixrodor.Tests {
         }
 
         [Fact]
-        public void FilterWordsMustAllMatchAfterNormalizing() {
+        public void AnyFilterWordMatchesAfterNormalizing() {
             var titles = new[] { "【実況】ＮＨＫ総合 Part1", "テレビ東京 実況", "ニュース" };
-            Assert.Equal(new[] { "【実況】ＮＨＫ総合 Part1" },
-                FilterUtility.FilterCollection("nhk　実況", titles, FilterUtility.NormalizeText, t => new[] { t }));
-            Assert.Equal(2, FilterUtility.FilterCollection("実況", titles, t => new[] { t }).Count());
+            Assert.Equal(new[] { "【実況】ＮＨＫ総合 Part1", "ニュース" },
+                FilterUtility.FilterCollection("nhk　ニュース", titles, FilterUtility.NormalizeText, t => new[] { t }));
+            Assert.Equal(2, FilterUtility.FilterCollection("実況 ラジオ", titles, t => new[] { t }).Count());
             Assert.Equal(3, FilterUtility.FilterCollection(" ", titles, t => new[] { t }).Count());
         }
 
@@ -84,10 +84,12 @@ namespace Ixrodor.Tests {
             ArticleDesc? ad;
             var service = Service.ParseUrl(url.ToString(), out bd, out ad);
             Assert.IsType<DatService>(service);
-            var article = service.GetArticle(ad.Value);
             Assert.Null(DatService.LastPlayer);
-            Assert.Empty(article.Retrieve());
+            var article = service.GetArticle(ad.Value);
+            // 再生器は作られたときに出る (DatPlayPage が UI スレッドで待つ)。再生は初めての読み込みから
             var player = DatService.LastPlayer;
+            Assert.False(player.Playing);
+            Assert.Empty(article.Retrieve());
             Assert.True(player.Playing);
             Assert.Equal(TimeSpan.FromSeconds(120), player.Duration);
             // 一時停止は次の読み込みでも続き、再生器は出し直さない (DatPlayPage が取った後に消す)
@@ -104,10 +106,9 @@ namespace Ixrodor.Tests {
 
             player.Position = TimeSpan.FromSeconds(119);
             Assert.Empty(article.Retrieve());
-            Assert.False(article.IsClosed);
             player.Position = TimeSpan.FromSeconds(120);
             Assert.Equal(new[] { "c4" }, article.Retrieve().Single().Body);
-            Assert.True(article.IsClosed);
+            Assert.False(article.IsClosed);
 
             DatService.ReleaseDataSet(url);
             Assert.Same(service, Service.ParseUrl(url.ToString(), out bd, out ad));

@@ -70,9 +70,12 @@ namespace Ixrodor.Frontend.Configuration.NgFilter
 					message.Body = new[] { "あぼーん" };
 					return true;
 				case NgAction.RemoveText:
-					throw new NotSupportedException();
+					// Removes the matched text from each body line while continuing.
+					message.Body = ReplaceText(message.Body, String.Empty);
+					return true;
 				case NgAction.ReplaceText:
-					throw new NotSupportedException();
+					message.Body = ReplaceText(message.Body, "あぼーん");
+					return true;
 				default:
 					throw new InvalidOperationException();
 			}
@@ -87,13 +90,18 @@ namespace Ixrodor.Frontend.Configuration.NgFilter
 		/// <returns></returns>
 		public bool IsMatch(Message message)
 		{
-			if (Target != NgTarget.Body)
+			if (Target != NgTarget.Body && Target != NgTarget.All)
 			{
-				var input = GetTargetValue(message);
+				var input = GetTargetValue(message, Target);
 				return IsMatch(input);
 			}
-			else // NgTarget.Body
+			else // NgTarget.Body, NgTarget.All
 			{
+				// All matches if the name, trip, mail, date or ID matches.
+				if (Target == NgTarget.All)
+					foreach (var target in new[] { NgTarget.Author, NgTarget.Trip, NgTarget.Mail, NgTarget.Date, NgTarget.Hash })
+						if (IsMatch(GetTargetValue(message, target)))
+							return true;
 				// Body matches if any of its lines matches.
 				foreach (var input in message.Body)
 					if (IsMatch(input))
@@ -104,6 +112,8 @@ namespace Ixrodor.Frontend.Configuration.NgFilter
 
 		private bool IsMatch(string input)
 		{
+			// A missing value matches as an empty string.
+			input = input ?? String.Empty;
 			switch (ExpressionType)
 			{
 				case NgExpressionType.Plain:
@@ -123,17 +133,28 @@ namespace Ixrodor.Frontend.Configuration.NgFilter
 			return re.IsMatch(input);
 		}
 
-		private string GetTargetValue(Message message)
+		/// <summary>
+		/// Puts <paramref name="replacement"/> in place of the matched text in each line; IsMatch has
+		/// built the expression.
+		/// </summary>
+		private string[] ReplaceText(string[] body, string replacement)
 		{
-			switch (Target)
+			return Array.ConvertAll(body, line => ExpressionType == NgExpressionType.Plain
+				? line.Replace(Expression, replacement) : re.Replace(line, replacement));
+		}
+
+		private string GetTargetValue(Message message, NgTarget target)
+		{
+			switch (target)
 			{
 				case NgTarget.Author:
 					return message.Author;
 				case NgTarget.Body:
 					throw new InvalidOperationException();
 				case NgTarget.Date:
-					// Messages without a time match against an empty string.
-					return message.Time == null ? String.Empty : message.Time.Value.ToString("yyyy/MM/dd HH:mm:ss");
+					// The local time, as the windows show it; messages without a time match against an
+					// empty string.
+					return message.Time == null ? String.Empty : message.Time.Value.ToLocalTime().ToString("yyyy/MM/dd HH:mm:ss");
 				case NgTarget.Hash:
 					return message.Hash;
 				case NgTarget.Mail:

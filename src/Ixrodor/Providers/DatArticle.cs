@@ -13,21 +13,18 @@ namespace Ixrodor.Providers {
         internal DatArticle(Service service, ArticleDesc desc, CommentContents[] comments, DateTime epoch)
             : base(service, desc, int.MaxValue) {
             this.Player = new DatArticlePlayer(comments, epoch);
+            // 実況窓を始める DatPlayPage が UI スレッドで待っている
+            DatService.LastPlayer = this.Player;
         }
 
         internal DatArticlePlayer Player { get; private set; }
 
-        public override bool IsClosed {
-            get { return this.Player.Finished; }
-        }
-
-        // 初めて読まれたとき (実況窓が始まったとき) に再生を始め、再生器を DatService.LastPlayer に出す
+        // 初めて読まれたとき (実況窓が始まったとき) に再生を始める。終わりまで来てもスレッドは閉じない
         public override Comment[] Retrieve() {
             lock (this.retrieveLock) {
                 if (!this.started) {
                     this.started = true;
                     this.Player.Play();
-                    DatService.LastPlayer = this.Player;
                 }
                 var result = new List<Comment>();
                 foreach (var due in this.Player.TakeDueComments()) {

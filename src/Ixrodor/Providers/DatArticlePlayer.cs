@@ -52,11 +52,6 @@ namespace Ixrodor.Providers {
             }
         }
 
-        // すべて渡し終えた
-        public bool Finished {
-            get { return this.cursor >= this.comments.Length; }
-        }
-
         public void Play() {
             lock (this.syncRoot) {
                 if (!this.playing) {
