@@ -388,10 +388,9 @@ namespace Ixrodor.Frontend.HomeWindow
 		private void CloseMenuItem_Clock(object sender, EventArgs e)
 		{
 			var item = (Forms.ToolStripMenuItem)sender;
-			// Each live window is assumed to be a Windows Forms form so it can be closed from the
-			// tray menu.
-			var form = (Forms.Form)item.Tag;
-			form.Close();
+			// Live windows are Windows Forms forms or the WPF overlay: both close through ILiveWindow.
+			var wnd = (ILiveWindow)item.Tag;
+			wnd.Close();
 		}
 
 		private void NavigationWindow_Initialized(object sender, EventArgs e)

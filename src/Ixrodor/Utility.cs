@@ -77,8 +77,9 @@ namespace Ixrodor {
             return type == CommentType.PeerNetwork;
         }
 
+        // 見ている間に書かれた: 自分で読んだものも、ピアから届いたものも
         public static bool IsWritten(this CommentType type) {
-            return type == CommentType.Written;
+            return type == CommentType.Written || type == CommentType.PeerNetwork;
         }
     }
 }

@@ -59,6 +59,9 @@ namespace Ixrodor.Frontend.Views
 		{
 			this.owner = owner;
 			this.InitializeComponent();
+			// ViewImage is called from download threads: with the handle made here, on the UI thread,
+			// InvokeRequired sends those calls to it.
+			this.CreateHandle();
 		}
 
 		public bool Available

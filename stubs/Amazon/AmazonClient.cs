@@ -5,20 +5,17 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace Ixrodor.Advertise.Amazon {
     public class AmazonClient {
-        // 要求を送る先 (App.config の AmazonEndpoint)
+        // 要求の URL の基 (App.config の AmazonEndpoint)
         public static string Endpoint = ConfigurationManager.AppSettings["AmazonEndpoint"];
 
         private readonly string accessKeyId;
-        private readonly string secretAccessKey;
 
+        // 秘密鍵で署名する相手はいない
         public AmazonClient(string accessKeyId, string secretAccessKey) {
             this.accessKeyId = accessKeyId;
-            this.secretAccessKey = secretAccessKey;
         }
 
         // ASIN で商品を引く URL
@@ -44,20 +41,13 @@ namespace Ixrodor.Advertise.Amazon {
             });
         }
 
-        // 共通の項目を足し、名前順に並べた問い合わせに署名を付ける
+        // 共通の項目を足し、名前順に並べた問い合わせを Endpoint に付ける
         private Uri CreateUrl(SortedDictionary<string, string> parameters) {
             parameters.Add("Service", "AWSECommerceService");
             parameters.Add("AWSAccessKeyId", this.accessKeyId);
             parameters.Add("Timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"));
             var query = string.Join("&", parameters.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value ?? string.Empty)));
-
-            var endpoint = new Uri(Endpoint);
-            var toSign = "GET\n" + endpoint.Host + "\n" + endpoint.AbsolutePath + "\n" + query;
-            string signature;
-            using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(this.secretAccessKey))) {
-                signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
-            }
-            return new Uri(endpoint.GetLeftPart(UriPartial.Path) + "?" + query + "&Signature=" + Uri.EscapeDataString(signature));
+            return new Uri(new Uri(Endpoint).GetLeftPart(UriPartial.Path) + "?" + query);
         }
     }
 }

@@ -65,6 +65,7 @@ namespace Ixrodor.Tests {
                     DataManager.MinRetrieveInterval = 0.2;
                 }
                 Assert.Equal(3, fromPeers[0].Number);
+                Assert.True(fromPeers[0].Type.IsWritten());
                 Assert.Equal("中継されるレス", string.Join("", fromPeers[0].Body).Trim());
 
                 Assert.Equal(1, b.PeerManager.AdvertiseProduct("ASIN", "B000TEST01", "tag-22", "名無し", "おすすめ", new[] { bbs.OpenArticle(key).Key }));

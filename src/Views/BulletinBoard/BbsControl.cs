@@ -437,11 +437,11 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 			{
 				bodyElem.Name = "div";
 				var prefix = "<pre style='font-family:\"ＭＳ Ｐゴシック\"; font-size:12pt; line-height:18px; margin:0; padding:0;'>";
-				bodyElem.InnerHtml = this.getBodyHtml(msg.Body, article, Environment.NewLine, !SimpleMode, prefix, "</pre>");
+				bodyElem.InnerHtml = this.getBodyHtml(msg.Body, article, msg.ArticleKey, Environment.NewLine, !SimpleMode, prefix, "</pre>");
 			}
 			else
 			{
-				bodyElem.InnerHtml = this.getBodyHtml(msg.Body, article, SimpleMode ? " " : "<br>", !SimpleMode, null, null);
+				bodyElem.InnerHtml = this.getBodyHtml(msg.Body, article, msg.ArticleKey, SimpleMode ? " " : "<br>", !SimpleMode, null, null);
 			}
 
 			this.integrateHtmlElements(this.ContextBoard, article, bodyElem, msg.Number);
@@ -506,7 +506,7 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 
 		#region Methods for HTML Generation
 
-		private string getBodyHtml(string[] lines, Article article, string newLineText, bool expandCitation, string prefix, string suffix)
+		private string getBodyHtml(string[] lines, Article article, ArticleKey key, string newLineText, bool expandCitation, string prefix, string suffix)
 		{
 			var html = new StringBuilder();
 			bool brFlag = false;
@@ -569,7 +569,7 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 				}
 
 				bool imageOnlyLine;
-				var lineText = this.getLineHtml(lines[index], article.Key, out imageOnlyLine);
+				var lineText = this.getLineHtml(lines[index], key, out imageOnlyLine);
 				html.Append(lineText);
 
 				if (imageOnlyLine)

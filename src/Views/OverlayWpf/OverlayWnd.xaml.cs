@@ -61,10 +61,17 @@ namespace Ixrodor.Frontend.Views.OverlayWpf
 		void Window_Closing( object sender, CancelEventArgs e )
 		{
 			this.manager.ShutdownAsync();
+			// The main window takes a live window off its list when it closes.
+			var closing = this.formClosing;
+			if ( closing != null )
+				closing( this, new FormClosingEventArgs( CloseReason.UserClosing, false ) );
 		}
 
 		void Window_Closed( object sender, EventArgs e )
 		{
+			var closed = this.formClosed;
+			if ( closed != null )
+				closed( this, new FormClosedEventArgs( CloseReason.UserClosing ) );
 			manager.WaitForShutdown();
 
 			scheduler.Dispose();

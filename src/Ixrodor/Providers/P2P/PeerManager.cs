@@ -357,12 +357,14 @@ namespace Ixrodor.Providers.P2P {
                     return false;
                 }
                 peer.RemoteId = remoteId;
+                // 受けた側は一覧に入れる前に WELCOME を送る (入ると別のスレッドから WATCH や COMMENT が送られる)
+                if (greeting == "HELLO" &&
+                        !Send(peer, Format("WELCOME", ProtocolVersion.ToString(), ProgramVersion.ToString(), this.peerId.ToString()))) {
+                    return false;
+                }
                 this.connected.Add(peer);
             }
             peer.Client.ReceiveTimeout = 0;
-            if (greeting == "HELLO") {
-                Send(peer, Format("WELCOME", ProtocolVersion.ToString(), ProgramVersion.ToString(), this.peerId.ToString()));
-            }
             if (this.collaborating) {
                 Send(peer, Format("WATCH", this.watching.Select(k => k.ToString()).ToArray()));
             }
