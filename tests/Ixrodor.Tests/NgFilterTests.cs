@@ -95,6 +95,8 @@ namespace Ixrodor.Tests {
                 }
             };
             Assert.Equal(new[] { "first line", " and あぼーん " }, Run(settings, "spam and bad spam").Body);
+            // 空の文字列は取り除くものが無く、本文はそのまま
+            Assert.Equal(new[] { "first line", "spam" }, Run(new NgSettings { Filters = new[] { Filter(NgAction.RemoveText, NgTarget.Body, "") } }, "spam").Body);
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace Ixrodor.Frontend.Configuration.NgFilter
 		private string[] ReplaceText(string[] body, string replacement)
 		{
 			return Array.ConvertAll(body, line => ExpressionType == NgExpressionType.Plain
-				? line.Replace(Expression, replacement) : re.Replace(line, replacement));
+				? (Expression == String.Empty ? line : line.Replace(Expression, replacement)) : re.Replace(line, replacement));
 		}
 
 		private string GetTargetValue(Message message, NgTarget target)
