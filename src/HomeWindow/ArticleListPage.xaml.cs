@@ -51,7 +51,10 @@ namespace Ixrodor.Frontend.HomeWindow
 				(this.board as SnapshotContainer<BoardSnapshot>).CreateSnapshot();
 				this.reloadList( this.filter.Text );
 			}
-			catch { }
+			catch
+			{
+				MessageBox.Show( "スレ一覧の取得に失敗しました。", "通信エラー" );
+			}
 
 			try
 			{

@@ -136,8 +136,12 @@ namespace Ixrodor.Frontend.HomeWindow {
         }
 
         private void moveToArticleListButton_Click(object sender, RoutedEventArgs e) {
-            FrameworkElement el = (FrameworkElement)e.OriginalSource;
-            BoardViewItem item = (BoardViewItem)el.DataContext;
+            FrameworkElement el = e.OriginalSource as FrameworkElement;
+            BoardViewItem item = el == null ? null : el.DataContext as BoardViewItem;
+            // A double-click on an empty area or the scrollbar has no board row under it.
+            if (item == null) {
+                return;
+            }
 
             this.NavigationService.Navigate(new ArticleListPage(item.Board));
         }

@@ -174,9 +174,8 @@ namespace Ixrodor.Frontend.HomeWindow
             doc.Load(fi.FullName);
 
             var epoch = long.Parse(doc.DocumentElement["thread"].Attributes["thread"].InnerText);
-            // The thread attribute is read as local seconds since 1970, then converted to UTC as
-            // the base time.
-            var offset = DateTime.SpecifyKind(UnixEpoch.AddSeconds(epoch), DateTimeKind.Local).ToUniversalTime();
+            // The thread attribute is read as Unix seconds (UTC) and taken as the base time.
+            var offset = DateTime.SpecifyKind(UnixEpoch.AddSeconds(epoch), DateTimeKind.Utc);
 
             foreach (System.Xml.XmlElement chatNode in doc.GetElementsByTagName("chat"))
             {
@@ -215,7 +214,7 @@ namespace Ixrodor.Frontend.HomeWindow
             // An end marker 3 seconds after the latest comment in any file, so playback shows
             // where the stream ends.
             var finalComment = new Comment(1, last.AddSeconds(3.0), new[] { "【ストリームの終端です】" }, null, CommentType.MessageDat);
-            var finalContents = new CommentContents(finalComment, null, null, null, last);
+            var finalContents = new CommentContents(finalComment, null, null, null, finalComment.Time);
 
             // 全てのコメントを集める。
             var comments = this.files.Select(f => new { source = f, ranges = NichannelUtil.MatchAnchorRange(">>" + f.Range) })

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace Ixrodor.Frontend.HomeWindow
@@ -46,7 +47,8 @@ namespace Ixrodor.Frontend.HomeWindow
 				try {
 					var sn = prv.QueryLatestSnapshot();
 					// Boards already collected are skipped so duplicates across providers appear
-					// once; a failing provider is ignored and contributes nothing.
+					// once; a failing provider contributes nothing, and an empty result is reported
+					// as a failure when the worker completes.
 					boardinfos.AddRange(sn.BoardCollection.Where(b => !boardinfos.Contains(b)));
 				}
 				catch { }
@@ -58,6 +60,9 @@ namespace Ixrodor.Frontend.HomeWindow
 		private void worker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 		{
 			var boardseries = (BoardInfo[])e.Result;
+			if (boardseries.Length == 0) {
+				MessageBox.Show("板一覧の取得に失敗しました。", "通信エラー");
+			}
 
 			// The page may already be gone from its navigation host when the worker finishes, so
 			// navigation is skipped then.

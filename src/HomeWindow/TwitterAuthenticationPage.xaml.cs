@@ -32,9 +32,16 @@ namespace Ixrodor.Frontend.HomeWindow
 
         private void showAuthWebPageButton_Click(object sender, RoutedEventArgs e)
         {
-            var consumer = TwitterService.CreateConsumer();
-            requestInfo = consumer.GetRequestToken();
-            Process.Start(requestInfo.RequestUrl);
+            try
+            {
+                var consumer = TwitterService.CreateConsumer();
+                requestInfo = consumer.GetRequestToken();
+                Process.Start(requestInfo.RequestUrl);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("OAuth 認証に失敗しました。" + ex.Message, "エラー");
+            }
         }
 
         private void grantButton_Click(object sender, RoutedEventArgs e)
