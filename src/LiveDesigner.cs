@@ -105,13 +105,14 @@ namespace Ixrodor.Frontend
 		TextFormat normalFont;
 		TextFormat shrinkFont;
 		/// <summary>
-		/// Old formats are disposed before new ones are built; if the preferred font fails, the
-		/// default is used, and the shrink font is half the normal point size.
+		/// Old formats are disposed once the new ones are built, unless one is kept; if the
+		/// preferred font fails, the default is used, and the shrink font is half the normal point
+		/// size.
 		/// </summary>
 		public void RefreshFont(Device device, TextFormat defaultFont)
 		{
-			Utility.DisposeIfNotNull(normalFont);
-			Utility.DisposeIfNotNull(shrinkFont);
+			var oldNormal = normalFont;
+			var oldShrink = shrinkFont;
 			try
 			{
 				normalFont = Program.Preferences.OverlayWindow.Font.CreateFont(device, defaultFont);
@@ -128,7 +129,10 @@ namespace Ixrodor.Frontend
 			{
 				shrinkFont = defaultFont;
 			}
-
+			if (oldNormal != normalFont && oldNormal != shrinkFont)
+				Utility.DisposeIfNotNull(oldNormal);
+			if (oldShrink != normalFont && oldShrink != shrinkFont && oldShrink != oldNormal)
+				Utility.DisposeIfNotNull(oldShrink);
 		}
 
 		public virtual void Receive(Message message, string s)

@@ -152,7 +152,7 @@ namespace Ixrodor.Frontend.Views
 				// Closes a fifth of the remaining gap each 20 ms tick. Without composition the
 				// window jumps straight to full opacity.
 				this.Opacity += (ogAlpha - this.Opacity) * 0.2;
-				if (this.Opacity <= 0.99) {
+				if (this.Opacity <= ogAlpha - 0.01) {
 					return;
 				}
 			}

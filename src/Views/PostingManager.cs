@@ -108,12 +108,15 @@ namespace Ixrodor.Frontend.Views
 		{
 			var now = Chronos.UtcNow;
 
-			var i = 0;
-			for (; i < queue.Count; i++)
+			lock (queue)
 			{
-				if ((now - queue[i].Timestamp).TotalMinutes < 5.0) break;
+				var i = 0;
+				for (; i < queue.Count; i++)
+				{
+					if ((now - queue[i].Timestamp).TotalMinutes < 5.0) break;
+				}
+				if (i > 0) queue.RemoveRange(0, i);
 			}
-			if (i > 0) queue.RemoveRange(0, i);
 		}
 
 		/// <summary>

@@ -80,9 +80,9 @@ namespace Ixrodor.Frontend.Views
 				buf.Append(HttpUtility.HtmlEncode(line));
 				buf.Append(" <br> ");
 			}
-			// Removes the trailing separator; an empty body would instead cut into the text
-			// already built.
-			buf.Length -= " <br> ".Length;
+			// Removes the trailing separator, which an empty body does not have.
+			if (contents.Body.Length > 0)
+				buf.Length -= " <br> ".Length;
 			buf.Append(" <>");
 		}
 	}

@@ -231,7 +231,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
         private void BalloonForm_Paint(object sender, PaintEventArgs e)
         {
-            GraphicsPath border = getShapePath(0f, -1);
+            using (GraphicsPath border = getShapePath(0f, -1))
             using (Pen pen = new Pen(colorBorder.Color, 3.0f)) {
                 e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
                 e.Graphics.DrawPath(pen, border);
@@ -317,6 +317,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
             // 自分のコメントは捨てる
             message.MyComment = postManager.CheckAndRemove(message.ArticleKey, message);
             if (message.MyComment) {
+                message = null;
                 return;
             }
 
@@ -487,7 +488,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 // user is typing in. Form.Show would activate it.
                 User32.ShowWindow(Handle, 4); // SW_SHOWNOACTIVATE
             }
-            User32.SetWindowPos(Handle, TopMost ? User32.HWND_TOPMOST : User32.HWND_TOP, Left, Top, Width, Height, 0x14u); // SWP_NOZORDER | SWP_NOACTIVATE
+            User32.SetWindowPos(Handle, TopMost ? User32.HWND_TOPMOST : User32.HWND_TOP, Left, Top, Width, Height, 0x10u); // SWP_NOACTIVATE
         }
         private void RenewalSection()
         {
@@ -592,7 +593,8 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 break;
             }
             Padding = margin;
-            Region = new Region(getShapePath(0, 0));
+            using (GraphicsPath path = getShapePath(0, 0))
+                Region = new Region(path);
         }
 
         /// <summary>
@@ -717,8 +719,8 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
         /// </summary>
         private void menuSetDelayTime_Click(object sender, EventArgs e)
         {
-            DelayModeForm form = new DelayModeForm(scheduler);
-            form.ShowDialog(this);
+            using (DelayModeForm form = new DelayModeForm(scheduler))
+                form.ShowDialog(this);
             postManager.CheckCondition(this, false);
         }
         /// <summary>

@@ -287,7 +287,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 // Only messages with one to three non-empty trimmed lines are spoken. For example,
                 // a body of "a", "", " b " becomes "a b"; four non-empty lines are skipped
                 // entirely.
-                if(sentences.Length <= 3)
+                if(sentences.Length > 0 && sentences.Length <= 3)
                 {
                     try
                     {
@@ -527,8 +527,8 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
         private void menuChangeDelay_Click(object sender, EventArgs e)
         {
-            var form = new DelayModeForm(scheduler);
-            form.ShowDialog();
+            using(var form = new DelayModeForm(scheduler))
+                form.ShowDialog();
 
             // The posting condition is rechecked after the delay dialog closes, since the
             // scheduler delay may have changed.

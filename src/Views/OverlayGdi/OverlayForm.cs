@@ -373,8 +373,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi {
 		}
 		
 		private void menuKeepConstantDelay_Click(object sender, EventArgs e) {
-			DelayModeForm form=new DelayModeForm(scheduler);
-			form.ShowDialog(this);
+			using(DelayModeForm form=new DelayModeForm(scheduler))
+				form.ShowDialog(this);
 			// After the delay dialog closes, the posting manager rechecks its state against the
 			// possibly changed scheduler.
 			postManager.CheckCondition(this, false);

@@ -102,6 +102,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 				{
 					virtwnd.RemoveChild(msg);
 					msg.Dispose();
+					i--; // the next child now stands at i
 				}
 			}
 			return true;

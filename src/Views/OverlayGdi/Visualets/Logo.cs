@@ -65,6 +65,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 				d.DrawString( text, format, fg,
 					(this.Width - size.Width) / 2 + offsetX,
 					(this.Height - size.Height) / 2 + offsetY );
+			format.Dispose();
 
 			this.tick++;
 		}

@@ -117,6 +117,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
                 var img = new Bitmap(path);
                 if (Program.Preferences.OverlayWindow.ShowImage) {
                     ReceiveImage(img);
+                } else {
+                    img.Dispose();
                 }
                 return false;
             } catch (Exception ex) {
@@ -158,6 +160,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
             }
             if (Program.Preferences.OverlayWindow.ShowImage) {
                 ReceiveImage(img);
+            } else {
+                img.Dispose();
             }
         }
         private void ReceiveImage(Bitmap image) {
@@ -187,6 +191,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
                 var image = this.images.DequeueLocked();
                 if (image != null) {
                     UpdateCachingImage(context, image);
+                    image.Dispose();
                 } else if (t0 >= 0) {
                     imagesize.Width = 640;
                     imagesize.Height = 24;

@@ -35,6 +35,12 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
         }
 
         protected override void DisposeSelf() {
+            this.manager.ChannelManager.OnTimeout -= this.ChannelManager_OnTimeout;
+            if (this.manager.PeerManager != null) {
+                this.manager.PeerManager.OnDetectNewProtocol -= this.PeerManager_OnDetectNewProtocol;
+                this.manager.PeerManager.OnHandshakeFailed -= this.PeerManager_OnHandshakeFailed;
+                this.manager.PeerManager.OnHandshakeCompleted -= this.PeerManager_OnHandshakeCompleted;
+            }
             this.BindSurface(null, null, null);
         }
 
