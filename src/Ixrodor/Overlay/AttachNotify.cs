@@ -13,19 +13,19 @@ namespace Ixrodor.Overlay {
         private const double Duration = 1.0;
 
         private readonly AnchorStyles edge;
-        private long t0;
+        private long startTime;
 
         public AttachNotify(AnchorStyles edge) {
             this.edge = edge;
         }
 
         private double GetProgress(long time) {
-            return (double) (time - this.t0) / Kernel32.PerformanceFrequency / Duration;
+            return (double) (time - this.startTime) / Kernel32.PerformanceFrequency / Duration;
         }
 
         protected override bool LayoutSelf(Visualet mother, long time) {
-            if (this.t0 == 0) {
-                this.t0 = time;
+            if (this.startTime == 0) {
+                this.startTime = time;
             }
             switch (this.edge) {
                 case AnchorStyles.Left:
