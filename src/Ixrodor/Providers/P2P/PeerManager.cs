@@ -102,7 +102,7 @@ namespace Ixrodor.Providers.P2P {
                 } else if (!int.TryParse(entry.Substring(colon + 1), out port)) {
                     continue;
                 }
-                if (port <= 0 || port > 65535) {
+                if (port <= 0 || port > IPEndPoint.MaxPort) {
                     continue;
                 }
                 IPAddress address;
