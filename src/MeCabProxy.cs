@@ -158,17 +158,17 @@ namespace Ixrodor.Frontend {
                 var str = mecab.buffer.ToString();
 
                 // 名詞と動詞の表層形だけを取り出す
-                var items1 =
+                var lines =
                     from e in str.Split(new[] { '\r', '\n' })
                     select e.Split('\t');
                 // Each output line is the surface form, a tab, then the features; lines without a
                 // tab are dropped.
-                var items2 =
-                    from e in items1
+                var surfaces =
+                    from e in lines
                     where e.Length > 1
                     where IsInterestedCategory(e[1].Split(','))
                     select e[0];
-                return items2.ToArray();
+                return surfaces.ToArray();
             } else if (text.Length <= 1) {
                 return new[] { text };
             } else {
