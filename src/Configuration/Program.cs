@@ -220,12 +220,12 @@ namespace Ixrodor.Frontend.Configuration
 			}
 		}
 
-		bool shinkSimilarComments = true;
+		bool shrinkSimilarComments = true;
 
 		[XmlAttribute("shrinkSimilarComments")]
 		public bool ShrinkSimilarComments {
-			get { return shinkSimilarComments; }
-			set { shinkSimilarComments = value; }
+			get { return shrinkSimilarComments; }
+			set { shrinkSimilarComments = value; }
 		}
 
 		[XmlAttribute]

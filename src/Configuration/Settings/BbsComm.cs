@@ -12,13 +12,13 @@ namespace Ixrodor.Frontend.Configuration.Settings
         /// </summary>
         public int MinRetrieveInterval
         {
-            get { return this.minRetieveInterval; }
-            set { this.minRetieveInterval = value; }
+            get { return this.minRetrieveInterval; }
+            set { this.minRetrieveInterval = value; }
         }
         /// <summary>
         /// Default of 10 applies until a stored setting overrides it; the setter does not check the
         /// range.
         /// </summary>
-        private int minRetieveInterval = 10;
+        private int minRetrieveInterval = 10;
     }
 }
