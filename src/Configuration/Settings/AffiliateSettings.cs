@@ -103,12 +103,12 @@ namespace Ixrodor.Frontend.Configuration.Settings
 
 		public static TimeSpan GetTimeDifferential(DateTime t1, DateTime t2)
 		{
-			TimeSpan i = t2.TimeOfDay - t1.TimeOfDay;
+			TimeSpan difference = t2.TimeOfDay - t1.TimeOfDay;
 			// Folds the difference onto a 24-hour clock within about ±12 hours; for example 23:00
 			// against 01:00 gives +2h, not -22h.
-			if (i.TotalHours < -12) i+= TimeSpan.FromHours(24);/* 時刻はひと巡りする。12:00 と 0:00 の時間差は？ */
-			if (i.TotalHours > 12) i-= TimeSpan.FromHours(24);
-			return i;
+			if (difference.TotalHours < -12) difference+= TimeSpan.FromHours(24);/* 時刻はひと巡りする。12:00 と 0:00 の時間差は？ */
+			if (difference.TotalHours > 12) difference-= TimeSpan.FromHours(24);
+			return difference;
 		}
 
 		/// <summary>
