@@ -118,33 +118,33 @@ namespace Ixrodor.Frontend.HomeWindow
 
 						if (!Program.Preferences.ConfirmedDxAcceleration) {
 							// Direct3D が利用できるかどうか
-							int avlns = 0;
+							int passedChecks = 0;
 							try {
 								// The upper 16 bits of the WPF render tier give the hardware
 								// level; level 1 or higher counts as one check passed.
 								if ((System.Windows.Media.RenderCapability.Tier >> 16) >= 1) {
-									avlns++;
+									passedChecks++;
 								}
 								using (var device = new Ixrodor.Gfx.DirectX.CodePack.DxDevice()) {
 									using (var canvas = device.CreateCanvas(640, 480)) {
 										using (var surface = canvas.CreateSurface()) {
 											using (var texture = surface.CreateTexture(canvas)) { // ここ重いよ!
-												avlns++;
+												passedChecks++;
 											}
 										}
 									}
 									using (var textform = device.CreateTextFormat("ＭＳ Ｐゴシック", Ixrodor.Gfx.FontWeight.Normal, 12)) {
-										avlns++;
+										passedChecks++;
 									}
 								}
-								avlns++;
+								passedChecks++;
 							}
 							catch {
-								avlns = 0;
+								passedChecks = 0;
 							}
 							// All four checks must pass; any exception resets the count to zero,
 							// so no DirectX suggestion.
-							suggesUseDirectX = avlns == 4;
+							suggesUseDirectX = passedChecks == 4;
 
 							// The probe runs only once; the flag is set whatever the outcome.
 							Program.Preferences.ConfirmedDxAcceleration = true;
@@ -380,12 +380,12 @@ namespace Ixrodor.Frontend.HomeWindow
 				var menu = new Forms.ToolStripMenuItem();
 				menu.Text = wnd.Text;
 				menu.Tag = wnd;
-				menu.Click += this.CloseMenuItem_Clock;
+				menu.Click += this.CloseMenuItem_Click;
 				root.DropDownItems.Add(menu);
 			}
 		}
 
-		private void CloseMenuItem_Clock(object sender, EventArgs e)
+		private void CloseMenuItem_Click(object sender, EventArgs e)
 		{
 			var item = (Forms.ToolStripMenuItem)sender;
 			// Live windows are Windows Forms forms or the WPF overlay: both close through ILiveWindow.
