@@ -48,7 +48,7 @@ namespace Ixrodor.Frontend.HomeWindow
 			{
 				// Clearing Tag forces reloadList to rebuild even if the filter text is unchanged.
 				this.filter.Tag = null;
-				(this.board as SnapshotContainer<BoardSnapshot>).CreateSnapshot();
+				this.board.CreateSnapshot();
 				this.reloadList( this.filter.Text );
 			}
 			catch
@@ -81,11 +81,11 @@ namespace Ixrodor.Frontend.HomeWindow
 						DateTime now = Chronos.Now;
 						// Centres the flow on the product whose last promotion time is nearest to
 						// now, in either direction.
-						Configuration.ProductInfo p0 = products.OrderBy( p =>
+						Configuration.ProductInfo nearest = products.OrderBy( p =>
 							Math.Abs( Configuration.Settings.AffiliateSettings.GetTimeDifferential( now, p.LastPromoted ).TotalHours ) ).FirstOrDefault();
-						int ind = Array.IndexOf( products, p0 );
-						if ( ind >= 0 )
-							this.productFlow.SetCentralItemIndex( ind );
+						int index = Array.IndexOf( products, nearest );
+						if ( index >= 0 )
+							this.productFlow.SetCentralItemIndex( index );
 					}
 				}
 			}
@@ -98,7 +98,7 @@ namespace Ixrodor.Frontend.HomeWindow
 			if ( object.Equals( this.filter.Tag, filterText ) )
 				return;
 
-			BoardSnapshot snapshot = (this.board as SnapshotContainer<BoardSnapshot>).LatestSnapshot;
+			BoardSnapshot snapshot = this.board.LatestSnapshot;
 			var col = FilterUtility.FilterCollection( filterText, snapshot.ArticleCollection,
 				FilterUtility.NormalizeText, cand => new[] { cand.Title } );
 

@@ -58,13 +58,13 @@ namespace Ixrodor.Frontend.HomeWindow {
             // Nothing is refreshed until the list has scrolled at least once, because the viewport
             // is only known from a scroll event.
             if (e != null) {
-                var array = this.boardlist.Items.Cast<BoardViewItem>().ToArray();
+                var rows = this.boardlist.Items.Cast<BoardViewItem>().ToArray();
                 int y0 = (int)e.VerticalOffset;
                 int y1 = (int)e.ViewportHeight + y0;
                 for (int n = y0; n < y1 + 1; n++) {
-                    if (n >= 0 && n < array.Length) {
-                        if (!ifNoData || (array[n].IsNoData)) {
-                            array[n].UpdateArticleListAsync(!ifNoData);
+                    if (n >= 0 && n < rows.Length) {
+                        if (!ifNoData || (rows[n].IsNoData)) {
+                            rows[n].UpdateArticleListAsync(!ifNoData);
                         }
                     }
                 }
@@ -114,18 +114,17 @@ namespace Ixrodor.Frontend.HomeWindow {
         }
 
         private void applyFilter() {
-            BoardInfo[] array = FilterUtility.FilterCollection<BoardInfo>(this.boardfilter.Text, this.boards, binfo => new string[] { binfo.Title, binfo.Group, binfo.Desc.WebEntityUrl.AbsoluteUri }).ToArray();
+            BoardInfo[] listed = FilterUtility.FilterCollection<BoardInfo>(this.boardfilter.Text, this.boards, binfo => new string[] { binfo.Title, binfo.Group, binfo.Desc.WebEntityUrl.AbsoluteUri }).ToArray();
             // When nothing matches, the full list is shown and the box turns pink rather than
             // leaving the list empty.
-            if (array.Length == 0) {
-                array = this.boards;
+            if (listed.Length == 0) {
+                listed = this.boards;
                 this.boardfilter.Background = Brushes.LightPink;
             } else {
                 this.boardfilter.Background = System.Windows.SystemColors.WindowBrush;
             }
             this.boardlist.Items.Clear();
-            BoardInfo[] array2 = array;
-            foreach (var boardInfo in array2) {
+            foreach (var boardInfo in listed) {
                 Board board = boardInfo.GetBoard();
                 this.boardlist.Items.Add(new BoardViewItem(board));
             }

@@ -45,11 +45,11 @@ namespace Ixrodor.Frontend.HomeWindow
 			foreach (var prv in providers) {
 				this.worker.ReportProgress(100 * ++count / providers.Length, prv.ToString());
 				try {
-					var sn = prv.QueryLatestSnapshot();
+					var snapshot = prv.QueryLatestSnapshot();
 					// Boards already collected are skipped so duplicates across providers appear
 					// once; a failing provider contributes nothing, and an empty result is reported
 					// as a failure when the worker completes.
-					boardinfos.AddRange(sn.BoardCollection.Where(b => !boardinfos.Contains(b)));
+					boardinfos.AddRange(snapshot.BoardCollection.Where(b => !boardinfos.Contains(b)));
 				}
 				catch { }
 			}
