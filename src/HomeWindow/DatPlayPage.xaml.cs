@@ -52,7 +52,7 @@ namespace Ixrodor.Frontend.HomeWindow
             this.fileList.ItemsSource = this.files;
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void AddButton_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
             ofd.RestoreDirectory = true;
@@ -261,8 +261,8 @@ namespace Ixrodor.Frontend.HomeWindow
 
                 DatService.LastPlayer = null;
 
-                var myDialog = new DatPlayForm(player);
-                myDialog.Show(form.LiveForm);
+                var playForm = new DatPlayForm(player);
+                playForm.Show(form.LiveForm);
             }
         }
 
