@@ -28,9 +28,9 @@ namespace Ixrodor.Frontend.HomeWindow {
             // 2. 掲示板ノード
             // 3. コメントユーザー
             // の順に並べ、自分のタグは除く
-            var array = new[] {
-                "YOUR_ASSOCIATE_TAG",
-                "YOUR_ASSOCIATE_TAG",
+            var tags = new[] {
+                Program.ASSOCIATE_TAG,
+                Program.ASSOCIATE_TAG,
                 nodeAssociateTag,
                 userAssociateTag,
                 userAssociateTag,
@@ -44,11 +44,11 @@ namespace Ixrodor.Frontend.HomeWindow {
                 .ToArray();
             // If every candidate was dropped, a one-element array keeps the random index in range;
             // its element is null.
-            if (array.Length == 0) {
-                array = new string[1];
+            if (tags.Length == 0) {
+                tags = new string[1];
             }
-            var tag2 = array[rng.Next(array.Length)];
-            var url = amazon.CreateUrlForItemLookup(productId, tag2, ItemLookupResponseGroup.AssociatesContentOrientedGroup);
+            var associateTag = tags[rng.Next(tags.Length)];
+            var url = amazon.CreateUrlForItemLookup(productId, associateTag, ItemLookupResponseGroup.AssociatesContentOrientedGroup);
 
             // The callback does nothing unless the response holds at least one item with
             // attributes.
@@ -130,7 +130,7 @@ namespace Ixrodor.Frontend.HomeWindow {
             this.stack.Margin = new Thickness(margin, 0.0, margin, 0.0);
         }
 
-        static readonly AmazonClient amazon = new AmazonClient("YOUR_AWS_ACCESS_KEY", "YOUR_AWS_SECRET_KEY");
+        static readonly AmazonClient amazon = new AmazonClient(Program.AWS_ACCESS_KEY, Program.AWS_SECRET_KEY);
         static readonly System.Random rng = new System.Random();
     }
 }
