@@ -230,11 +230,10 @@ namespace Ixrodor.Frontend {
         public static Process[] GetCloneProcesses() {
             var self = Process.GetCurrentProcess();
             var targets = Process.GetProcessesByName(self.ProcessName);
-            var result = targets
+            return targets
                 .Where(p => String.Equals(p.MainModule.FileName, self.MainModule.FileName, StringComparison.InvariantCultureIgnoreCase))
                 .Where(p => p.Id != self.Id)
                 .ToArray();
-            return result;
         }
         #endregion
     }
