@@ -36,7 +36,7 @@ namespace Ixrodor.Frontend
 		public abstract LiveStyleSettings Settings { get; }
 	
 		protected abstract DynamicFrame LocateMessage(string msg, ref Rectangle rect, bool keepAttention);
-		protected abstract LiveMessage CreateMessgae(Message message, string text, TextFormat font, DynamicFrame frame);
+		protected abstract LiveMessage CreateMessage(Message message, string text, TextFormat font, DynamicFrame frame);
 		protected abstract void AppendMessage(LiveMessage msg);
 		
 		public bool CacheMessageCanvas { get; set; }
@@ -63,12 +63,11 @@ namespace Ixrodor.Frontend
 		}
 
 		/// <summary>
-		/// Reports the whole overlay as transparent to interaction so mouse input can pass through.
+		/// Reports the whole overlay as client area, so mouse input reaches ProcessMouseMessage.
 		/// </summary>
 		protected override int GetInteractionTypeAt(int x, int y)
 		{
-			const int TransparentInteraction = 1;
-			return TransparentInteraction;
+			return Ixrodor.Win32.User32.HTCLIENT;
 		}
 
 		public override bool ProcessMouseMessage(Form form, int x, int y, ref System.Windows.Forms.Message msg)
@@ -161,7 +160,7 @@ namespace Ixrodor.Frontend
 					return;
 			}
 
-			LiveMessage msg = CreateMessgae(message, s, font, frame);
+			LiveMessage msg = CreateMessage(message, s, font, frame);
 
 			// The queue is drained on the layout pass, not here.
 			lock (queue)

@@ -39,9 +39,9 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 
 		protected override DynamicFrame CreateFrame(string msg, System.Drawing.Rectangle rect)
 		{
-			var nico = new BubbleFrame(canvas, rect, msg);
-			canvas.Add(nico);
-			return nico;
+			var bubble = new BubbleFrame(canvas, rect, msg);
+			canvas.Add(bubble);
+			return bubble;
 		}
 
 		protected override LiveMessage CreateMessageImpl(string msg, bool myComment, bool replyForMe, DynamicFrame frame)

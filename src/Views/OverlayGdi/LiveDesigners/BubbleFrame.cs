@@ -11,16 +11,16 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 	{
 		readonly Rectangle rc;
 		readonly string text;
-		readonly long t0;
-		readonly long t1;
+		readonly long startTime;
+		readonly long endTime;
 		public BubbleFrame( DynamicCanvas canvas, Rectangle rc, string text )
 			: base( canvas )
 		{
 			this.rc = rc;
 			this.text = text;
-			this.t0 = this.t1 = Kernel32.QueryPerformanceCounter();
+			this.startTime = this.endTime = Kernel32.QueryPerformanceCounter();
 			long span = (long) (Kernel32.PerformanceFrequency * Program.Preferences.OverlayWindow.FlowStyle.PassingTime);
-			this.t1 += span;
+			this.endTime += span;
 		}
 		public override string ToString()
 		{
@@ -32,8 +32,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 		}
 		public double GetProgress( long time )
 		{
-			// Clamped to 0..1. If PassingTime is 0, t1 equals t0 and the division is by zero.
-			double elapse = (double) (time - this.t0) / (this.t1 - this.t0);
+			// Clamped to 0..1. If PassingTime is 0, the two times are equal and the division is by zero.
+			double elapse = (double) (time - this.startTime) / (this.endTime - this.startTime);
 			if ( elapse < 0 )
 				return 0;
 			if ( elapse > 1 )
@@ -43,7 +43,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 		public override Rectangle GetLocation( long time )
 		{
 			// An empty rectangle signals that the bubble's display time has ended.
-			if ( time >= this.t1 )
+			if ( time >= this.endTime )
 				return Rectangle.Empty;
 
 			return this.rc;

@@ -58,7 +58,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 		protected abstract DynamicFrame CreateFrame(string msg, Rectangle rect);
 		protected abstract bool LocateOverflowingMessage(ConstraintLevel level, ref Rectangle rect);
 
-		protected sealed override LiveMessage CreateMessgae(Message message, string msg, TextFormat font, DynamicFrame frame)
+		protected sealed override LiveMessage CreateMessage(Message message, string msg, TextFormat font, DynamicFrame frame)
 		{
 			LiveMessage live = CreateMessageImpl(msg, message.MyComment, message.ReplyForMe, frame);
 			Color fontColor = GetMessageColor(message);

@@ -261,7 +261,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
     internal class NicoFrame: DynamicFrame {
         public readonly Rectangle rc;
         public readonly Vector v;
-        public readonly long t0;
+        public readonly long startTime;
         public readonly string text;    
 
         public NicoFrame(DynamicCanvas canvas, Rectangle rc, string text)
@@ -275,7 +275,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
             this.rc = rc;
             this.v.x = x;
             this.v.y = y;
-            this.t0 = Win32.Kernel32.QueryPerformanceCounter();
+            this.startTime = Win32.Kernel32.QueryPerformanceCounter();
             this.text = text;
         }
 
@@ -295,8 +295,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
             Rectangle loc = this.rc;
             // Elapsed ticks divided by PerformanceFrequency gives seconds, so position is rc plus
             // velocity times seconds since creation.
-            loc.X += (int)(this.v.x * (time - this.t0) / Win32.Kernel32.PerformanceFrequency);
-            loc.Y += (int)(this.v.y * (time - this.t0) / Win32.Kernel32.PerformanceFrequency);
+            loc.X += (int)(this.v.x * (time - this.startTime) / Win32.Kernel32.PerformanceFrequency);
+            loc.Y += (int)(this.v.y * (time - this.startTime) / Win32.Kernel32.PerformanceFrequency);
             return loc;
         }
 

@@ -34,15 +34,15 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners
 			// Picks a random row whose rectangle stays inside the overlay, or row 0 when the
 			// message is taller than the overlay.
 			rect.Y = rnd.Next(0, Math.Max(0, Height - rect.Height));
-			int g;
+			int overlaps;
 			switch (level)
 			{
 				case ConstraintLevel.Permissive:
 					return true;
 				case ConstraintLevel.Readable:
-					g = canvas.GetIntersectCount(rect, Win32.Kernel32.QueryPerformanceCounter());
+					overlaps = canvas.GetIntersectCount(rect, Win32.Kernel32.QueryPerformanceCounter());
 					// Readable allows up to two existing messages overlapping the random row.
-					return g <= 2;
+					return overlaps <= 2;
 				case ConstraintLevel.Liminary:
 					return false;
 				default:
