@@ -52,7 +52,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 			this.form.FormClosing += new FormClosingEventHandler( OverlayForm_FormClosing );
 			// Without auto-immigration, leaving the article closes the overlay window.
 			if ( !this.manager.ChannelManager.AutoImmigrate ) {
-				this.manager.ChannelManager.OnExitArticle += this.ChannelManager_OnDropArticle;
+				this.manager.ChannelManager.OnExitArticle += this.ChannelManager_OnExitArticle;
 			}
 
 			SetViewStyle( AnimationDirector.Settings.ViewStyle );
@@ -98,7 +98,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 		public void SetViewStyle( ViewStyle value )
 		{
 			// Captured on the calling thread; the lambda runs later on the animator.
-			var mothetr = controller.Motherlet;
+			var motherlet = controller.Motherlet;
 			controller.InvokeAsync( ( c, device ) => {
 				var designer = CreateNewLiveDesigner( device, value );
 				designer.CacheMessageCanvas = this.recycle;
@@ -106,14 +106,14 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 				if ( curdesigner != null ) {
 					// The old designer is removed and disposed before the new one is attached at
 					// index 0, so only one designer is ever a child.
-					mothetr.RemoveChild( curdesigner );
+					motherlet.RemoveChild( curdesigner );
 					curdesigner.Dispose();
 				}
 
 				this.curdesigner = designer;
 				ConfigureDesigner( device );
 
-				mothetr.AddChild( 0, curdesigner );
+				motherlet.AddChild( 0, curdesigner );
 			} );
 		}
 
@@ -129,7 +129,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi
 			this.controller.SpinSlice = this.curdesigner.Settings.Spinning;
 		}
 
-		private void ChannelManager_OnDropArticle( Article article )
+		private void ChannelManager_OnExitArticle( Article article )
 		{
 			FormUtility.InvokeAsync( this.form, delegate() {
 				this.form.Close();

@@ -169,10 +169,10 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 			int hi = h;
 
 			using (Surface canvsurface = this.cachedimg.CreateSurface())
-			using (Context context2 = canvsurface.BeginDraw())
+			using (Context canvasContext = canvsurface.BeginDraw())
 			{
-				context2.AsciiArtCompatible = true;
-				context2.Clear();
+				canvasContext.AsciiArtCompatible = true;
+				canvasContext.Clear();
 				if (useDropShadow)
 				{
 					wi += 64;
@@ -180,12 +180,12 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 					Rectangle rs = new Rectangle(0, 0, this.cachedbg.Width, this.cachedbg.Height);
 					Rectangle rt = new Rectangle(0, 0, wi, hi);
 					float alpha = Program.Preferences.OverlayWindow.AsciiArtBackgroundAlpha / 100.0f;
-					context2.DrawTexture(this.cachedbg, rs, rt, alpha);
-					context2.TranslateTransform(32, 32);
+					canvasContext.DrawTexture(this.cachedbg, rs, rt, alpha);
+					canvasContext.TranslateTransform(32, 32);
 				}
 
 				// Stretches the measured text into the reduced w x h box.
-				context2.ScaleTransform((float)w / size.Width, (float)h / size.Height);
+				canvasContext.ScaleTransform((float)w / size.Width, (float)h / size.Height);
 
 				Brush fore;
 				Brush back;
@@ -199,7 +199,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 					fore = surface.Toolkit.WhiteBrush;
 					back = surface.Toolkit.DGrayBrush;
 				}
-				context2.DrawEdgedText(text, this.aatf, fore, back, 1.0f, 1.0f, 1.0f);
+				canvasContext.DrawEdgedText(text, this.aatf, fore, back, 1.0f, 1.0f, 1.0f);
 			}
 
 			// The texture records the new art's size and start time; the fade timer runs from this
@@ -254,9 +254,9 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 			// The first 5% of the time is a cosine ramp from 0 at progress 1 up to 1 at 0.95.
 			if (progress >= 0.95)
 			{
-				double p2 = (progress - 0.95) / 0.05;
-				p2 = (Math.Cos(p2 * Math.PI) + 1) / 2;
-				return (float)p2 * 1.0f;
+				double ramp = (progress - 0.95) / 0.05;
+				ramp = (Math.Cos(ramp * Math.PI) + 1) / 2;
+				return (float)ramp * 1.0f;
 			}
 
 			if (progress >= 0.1)

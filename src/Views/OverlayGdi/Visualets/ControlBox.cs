@@ -40,7 +40,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 		protected override int GetInteractionTypeAt(int x, int y)
 		{
 			// Every point within the box is reported as interactive.
-			return 1;
+			return Win32.User32.HTCLIENT;
 		}
 
 		public override bool OnMouseDoubleClick(Form form, int x, int y, MouseButtons button)

@@ -30,8 +30,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 
 			float prg = (float) this.tick / TICK_MAX;
 
-			using ( var bg0 = context.Surface.CreateBrush( 1, 1, 1, 1 ) )
-				d.FillRectangle( bg0, new Rectangle( Point.Empty, this.Size ) );
+			using ( var background = context.Surface.CreateBrush( 1, 1, 1, 1 ) )
+				d.FillRectangle( background, new Rectangle( Point.Empty, this.Size ) );
 
 			int h = 0;
 			int s = 0;
@@ -60,8 +60,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 				offsetY = (int) (8.0f * prg);
 			}
 
-			Color fg0 = HsiColor.FromAhsi( h, s, 32 ).ToRgbColor();
-			using ( var fg = context.Surface.CreateBrush( fg0 ) )
+			Color textColor = HsiColor.FromAhsi( h, s, 32 ).ToRgbColor();
+			using ( var fg = context.Surface.CreateBrush( textColor ) )
 				d.DrawString( text, format, fg,
 					(this.Width - size.Width) / 2 + offsetX,
 					(this.Height - size.Height) / 2 + offsetY );

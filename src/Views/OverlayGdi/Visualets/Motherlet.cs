@@ -31,16 +31,16 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 
 			this.AddChild(29, new Warnings(manager));
 			this.AddChild(40, new Logo());
-			var brdr = new Borders(this);
-			this.AddChild(30, brdr);
-			this.AddChild(5, new DelayGraph(scheduler, brdr));
-			this.AddChild(25, new Status(manager.ChannelManager, brdr));
+			var borders = new Borders(this);
+			this.AddChild(30, borders);
+			this.AddChild(5, new DelayGraph(scheduler, borders));
+			this.AddChild(25, new Status(manager.ChannelManager, borders));
 
 			// Re-raises the borders' visibility change with this Motherlet as the sender.
-			brdr.VisibleChanged += (a,b) =>
+			borders.VisibleChanged += (sender, visible) =>
 				{
 					if (this.BorderVisibleChanged != null)
-						this.BorderVisibleChanged(this, b);
+						this.BorderVisibleChanged(this, visible);
 				};
 		}
 

@@ -119,7 +119,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 					cand = m;
 					// A candidate that is not among the monitored threads is shown in gray, and at
 					// most 3 of these are listed.
-					var jamming = (null == monitorings.FirstOrDefault(m1 => (m1.Key == cand.Key)));
+					var jamming = (null == monitorings.FirstOrDefault(monitored => (monitored.Key == cand.Key)));
 					if (!jamming)
 					{
 						texts.Add(String.Format("{0} ({1})", m.Title, m.LastCommentNumber));
@@ -145,17 +145,17 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 			back.Reverse();
 
 			var ft = tfTitle;
-			var c1 = 0;
+			var row = 0;
 			foreach (var t in texts)
 			{
-				var bf = front[c1];
-				var bb = back[c1];
+				var bf = front[row];
+				var bb = back[row];
 
 				// Each row is placed one text height plus 4 above the previous. For example, with
 				// a height of 20 the rows sit at Size.Height-36, then -60, and so on.
-				var y = Size.Height - 12 - (ft.Height + 4) * (c1 + 1);
+				var y = Size.Height - 12 - (ft.Height + 4) * (row + 1);
 				g.DrawEdgedText(t, ft, bf, bb, 16, y, 1.5f);
-				c1++;
+				row++;
 			}
 		}
 	}

@@ -29,7 +29,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
         private static readonly CacheList<string> urlcache = new CacheList<string>(TimeSpan.FromMinutes(30), "UrlImage:urlcache");
         private readonly DataManager manager;
         private readonly ImageView viewer;
-        private long t0;
+        private long bannerStart;
         private Bitmap cachedimg;
         private Texture cachedtex;
         private Size imagesize;
@@ -192,7 +192,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
                 if (image != null) {
                     UpdateCachingImage(context, image);
                     image.Dispose();
-                } else if (t0 >= 0) {
+                } else if (bannerStart >= 0) {
                     imagesize.Width = 640;
                     imagesize.Height = 24;
                 } else {
@@ -227,20 +227,20 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets {
                     context.Context.DrawImage(this.cachedtex, base.ContentBox, 0, 0, this.imagesize.Width, this.imagesize.Height, GraphicsUnit.Pixel, alpha);
                 }
             }
-            if (t0 == 0) {
-                t0 = context.Time;
+            if (bannerStart == 0) {
+                bannerStart = context.Time;
             }
-            if (t0 > 0) {
-                // Three seconds of performance-counter ticks; afterwards t0 = -1 stops the banner
+            if (bannerStart > 0) {
+                // Three seconds of performance-counter ticks; afterwards bannerStart = -1 stops the banner
                 // for good.
-                if (context.Time - t0 < Win32.Kernel32.PerformanceFrequency * 3) {
+                if (context.Time - bannerStart < Win32.Kernel32.PerformanceFrequency * 3) {
                     var text = string.Format("《 {0}件のNG画像レコードが有効 》", NgFilesDatabase.RecordCount);
                     var font = context.Device.Toolkit.MessageFont;
                     var brush = context.Surface.Toolkit.WhiteBrush;
                     var brush_outline = context.Surface.Toolkit.BlackBrush;
                     context.Context.DrawEdgedText(text, font, brush, brush_outline, 16, (this.Height - font.Height) / 2f, 1.5f);
                 } else {
-                    t0 = -1;
+                    bannerStart = -1;
                 }
             }
         }
