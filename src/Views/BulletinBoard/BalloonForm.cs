@@ -137,13 +137,13 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
             // standard hit-test codes: 10 left, 11 right, 12 top, 15 bottom, 13 top-left, 14
             // top-right, 16 bottom-left, 17 bottom-right. A point outside every zone keeps
             // whatever base.WndProc returned.
-            case 0x84/*WM_NCHITTEST*/:
+            case User32.WM_NCHITTEST:
                 base.WndProc(ref m);
 
                 Point loc = DesktopLocation;
                 int x = Windowsx.GET_X_LPARAM(m) - loc.X;
                 int y = Windowsx.GET_Y_LPARAM(m) - loc.Y;
-                int rangeX, rangeY, dirX, dirY, rtXY;
+                int rangeX, rangeY, dirX, dirY, corner;
 
                 // Each position names the opposite corner (rangeX, rangeY) and the matching edge
                 // and corner codes. For TopLeft that corner is (Width, Height), so it returns
@@ -154,30 +154,30 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 case Settings.BalloonPosition.TopLeft:
                     rangeX = Width;
                     rangeY = Height;
-                    dirX = 11;
-                    dirY = 15;
-                    rtXY = 17;
+                    dirX = User32.HTRIGHT;
+                    dirY = User32.HTBOTTOM;
+                    corner = User32.HTBOTTOMRIGHT;
                     break;
                 case Settings.BalloonPosition.TopRight:
                     rangeX = 0;
                     rangeY = Height;
-                    dirX = 10;
-                    dirY = 15;
-                    rtXY = 16;
+                    dirX = User32.HTLEFT;
+                    dirY = User32.HTBOTTOM;
+                    corner = User32.HTBOTTOMLEFT;
                     break;
                 case Settings.BalloonPosition.BottomLeft:
                     rangeX = Width;
                     rangeY = 0;
-                    dirX = 11;
-                    dirY = 12;
-                    rtXY = 14;
+                    dirX = User32.HTRIGHT;
+                    dirY = User32.HTTOP;
+                    corner = User32.HTTOPRIGHT;
                     break;
                 case Settings.BalloonPosition.BottomRight:
                     rangeX = 0;
                     rangeY = 0;
-                    dirX = 10;
-                    dirY = 12;
-                    rtXY = 13;
+                    dirX = User32.HTLEFT;
+                    dirY = User32.HTTOP;
+                    corner = User32.HTTOPLEFT;
                     break;
                 }
 
@@ -186,7 +186,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 // counts as the corner. Otherwise a point within 5 px of the free vertical or
                 // horizontal edge resizes along that edge.
                 if (Math.Abs(x - rangeX) + Math.Abs(y - rangeY) <= MARGIN) {
-                    m.Result = (IntPtr)rtXY;
+                    m.Result = (IntPtr)corner;
                 } else if (Math.Abs(x - rangeX) < 5) {
                     m.Result = (IntPtr)dirX;
                 } else if (Math.Abs(y - rangeY) < 5) {
@@ -380,18 +380,18 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
             }
 
             // キューの中身を取得し、削除する
-            BbsCommentInfo[] BbsCommentInfos = queue.FlushLocked().OrderBy(cinfo => cinfo.Number).ToArray();
+            BbsCommentInfo[] comments = queue.FlushLocked().OrderBy(cinfo => cinfo.Number).ToArray();
 
             // 全部足して1つのページに表示
-            foreach (BbsCommentInfo content in BbsCommentInfos) {
+            foreach (BbsCommentInfo content in comments) {
                 browser.AppendMessage(content, Program.Preferences.BalloonWindow.Browser.Colorful);
 
                 // timerQueue.Tag caches the article key of the last title lookup, so the search
                 // and the title update run only when the article changes.
                 if (!content.ArticleKey.Equals(timerQueue.Tag)) {
-                    Article at = Service.SearchArticle(content.ArticleKey);
+                    Article article = Service.SearchArticle(content.ArticleKey);
                     timerQueue.Tag = content.ArticleKey;
-                    Title = at.Title;
+                    Title = article.Title;
                 }
 
             }
@@ -486,9 +486,9 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
             if (!Visible) {
                 // SW_SHOWNOACTIVATE shows the balloon without taking focus from the window the
                 // user is typing in. Form.Show would activate it.
-                User32.ShowWindow(Handle, 4); // SW_SHOWNOACTIVATE
+                User32.ShowWindow(Handle, User32.SW_SHOWNOACTIVATE);
             }
-            User32.SetWindowPos(Handle, TopMost ? User32.HWND_TOPMOST : User32.HWND_TOP, Left, Top, Width, Height, 0x10u); // SWP_NOACTIVATE
+            User32.SetWindowPos(Handle, TopMost ? User32.HWND_TOPMOST : User32.HWND_TOP, Left, Top, Width, Height, User32.SWP_NOACTIVATE);
         }
         private void RenewalSection()
         {
@@ -800,9 +800,9 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
         private void menuSetFontSize_Click(object sender, EventArgs e)
         {
             var item = sender as ToolStripMenuItem;
-            float Size = float.Parse(item.Text.Split(' ')[0]);
-            fontMain.Font = new Font(fontMain.Font.FontFamily, Size);
-            Program.Preferences.BalloonWindow.Browser.Font.Size = Size;
+            float size = float.Parse(item.Text.Split(' ')[0]);
+            fontMain.Font = new Font(fontMain.Font.FontFamily, size);
+            Program.Preferences.BalloonWindow.Browser.Font.Size = size;
             ApplyFontSettings();
         }
         private void menuShowImage_Click(object sender, EventArgs e)

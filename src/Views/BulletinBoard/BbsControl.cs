@@ -516,11 +516,11 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 				if (index == 0 && expandCitation)
 				{
 					// 先頭行が推定引用の場合はそれを先に抜き出す
-					var t = lines[index].Trim();
-					var g = NichannelUtil.MatchAnchors(t);
-					if (g.Count == 1 && g[0].Length == t.Length)
+					var firstLine = lines[index].Trim();
+					var anchors = NichannelUtil.MatchAnchors(firstLine);
+					if (anchors.Count == 1 && anchors[0].Length == firstLine.Length)
 					{
-						var comments = GetBbsCommentsInRange(article, g[0].Value);
+						var comments = GetBbsCommentsInRange(article, anchors[0].Value);
 						if (comments.Count() == 1)
 						{
 							var comment = comments.First();
@@ -750,9 +750,9 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 							Article = article,
 							Element = e
 						};
-						var sucess = DownloadManager.DownloadDataAsync(uri, this, this.PreprocessImageUrl,
+						var success = DownloadManager.DownloadDataAsync(uri, this, this.PreprocessImageUrl,
 							this.PostprocessImageUrl, arg);
-						if (sucess)
+						if (success)
 						{
 							addCount = true;
 							Interlocked.Increment(ref this.queueLength);
@@ -991,13 +991,13 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 			var matches = NichannelUtil.MatchPointings(text);
 			foreach (Match m in matches)
 			{
-				int n0 = Int32.Parse(m.Groups["n0"].Value);
-				var indexes = Enumerable.Range(n0, 1);
+				int first = Int32.Parse(m.Groups["n0"].Value);
+				var indexes = Enumerable.Range(first, 1);
 				if (m.Groups["n1"].Success)
 				{
-					int n1 = Int32.Parse(m.Groups["n1"].Value);
-					if (n1 >= n0)
-						indexes = Enumerable.Range(n0, n1 - n0 + 1);
+					int last = Int32.Parse(m.Groups["n1"].Value);
+					if (last >= first)
+						indexes = Enumerable.Range(first, last - first + 1);
 				}
 				foreach (var n in indexes)
 					yield return n;

@@ -36,7 +36,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
             Text = manager.Board.Title + " - Ixrodor";
 
-            browser.MouseWheel += (b, c) =>
+            browser.MouseWheel += (sender, e) =>
             {
                 // At the bottom when ScrollTop reaches the scroll height minus the visible height.
                 // Wheeling up anywhere above that turns auto-scroll off, and both the browser and
@@ -54,7 +54,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
                 }
             };
 
-            browser.DownloadCountChanged += (b, c) =>
+            browser.DownloadCountChanged += (sender, e) =>
             {
                 int value = browser.DownloadCount;
                 int count = browser.QueueLength;
@@ -87,7 +87,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
             manager.RegisterQueryHandler(
                 "UI/LIVEMODE",
-                (b, c, d, e) => "mode=" + LiveChatMode.Bbs
+                (m, objectType, templateName, parameters) => "mode=" + LiveChatMode.Bbs
             );
 
             // Handlers are attached before Start so that no enqueued or scheduled message is
@@ -381,14 +381,14 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
         private void StackPanel_ControlAdded(object sender, ControlEventArgs e)
         {
-            int width = MarqueePanel.Controls
+            int bottom = MarqueePanel.Controls
                             .OfType<Control>()
                             .Max(sel => sel.Bottom);
 
             // The panel grows to fit the lowest control but is never shrunk here.
-            if(width >= MarqueePanel.ClientRectangle.Bottom - MarqueePanel.Padding.Bottom)
+            if(bottom >= MarqueePanel.ClientRectangle.Bottom - MarqueePanel.Padding.Bottom)
             {
-                MarqueePanel.Height = width + MarqueePanel.Padding.Bottom;
+                MarqueePanel.Height = bottom + MarqueePanel.Padding.Bottom;
             }
         }
 
@@ -421,7 +421,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
         {
             MarqueePanel.SuspendLayout();
             int width = 0;
-            bool isClean = false;
+            bool hasOldLabel = false;
 
             foreach(Control ctrl in MarqueePanel.Controls.OfType<Control>().ToArray())
             {
@@ -435,7 +435,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
                 if(ctrl.Tag == null)
                 {
-                    isClean = true;
+                    hasOldLabel = true;
                 }
 
                 ctrl.Left -= cleaningupmarquee ? 16 : 1;
@@ -444,7 +444,7 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
             // Cleanup ends on the first tick where every remaining label carries an article tag.
             // The interval then returns to 100 ms.
-            if(cleaningupmarquee && !isClean)
+            if(cleaningupmarquee && !hasOldLabel)
             {
                 MarqueeTimer.Interval = 100;
                 cleaningupmarquee = false;

@@ -97,8 +97,8 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 
 		private void BbsTip_Load(object sender, EventArgs e)
 		{
-			foreach (var r in this.comments)
-				this.browser.AppendMessage(r, SystemColors.WindowText);
+			foreach (var comment in this.comments)
+				this.browser.AppendMessage(comment, SystemColors.WindowText);
 
 			// Grows the form to the rendered document's full scroll size plus the non-client
 			// margin between form size and browser client size.
@@ -106,19 +106,19 @@ namespace Ixrodor.Frontend.Views.BulletinBoard
 				+ (this.Size - this.browser.ClientRectangle.Size);
 
 			// clipping
-			Rectangle r2 = this.Bounds;
+			Rectangle bounds = this.Bounds;
 			{
 				// Clamps size to the work area first, then pushes the left/top edges inside it,
 				// then shifts back so the right/bottom edges fit; width is already clamped, so
 				// both edges can fit.
 				Screen desktop = Screen.FromRectangle(this.Bounds);
-				r2.Width = Math.Min(r2.Width, desktop.WorkingArea.Width);
-				r2.Height = Math.Min(r2.Height, desktop.WorkingArea.Height);
-				r2.X = Math.Max(r2.X, desktop.WorkingArea.X);
-				r2.Y = Math.Max(r2.Y, desktop.WorkingArea.Y);
-				r2.X -= r2.Right - Math.Min(r2.Right, desktop.WorkingArea.Right);
-				r2.Y -= r2.Bottom - Math.Min(r2.Bottom, desktop.WorkingArea.Bottom);
-				this.Bounds = r2;
+				bounds.Width = Math.Min(bounds.Width, desktop.WorkingArea.Width);
+				bounds.Height = Math.Min(bounds.Height, desktop.WorkingArea.Height);
+				bounds.X = Math.Max(bounds.X, desktop.WorkingArea.X);
+				bounds.Y = Math.Max(bounds.Y, desktop.WorkingArea.Y);
+				bounds.X -= bounds.Right - Math.Min(bounds.Right, desktop.WorkingArea.Right);
+				bounds.Y -= bounds.Bottom - Math.Min(bounds.Bottom, desktop.WorkingArea.Bottom);
+				this.Bounds = bounds;
 			}
 		}
 	}
