@@ -71,14 +71,12 @@ namespace Ixrodor.Frontend.Views
 
 		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
-			const int WM_NCHITTEST = 0x0084;
-
 			switch (m.Msg) {
-			case WM_NCHITTEST:
+			case User32.WM_NCHITTEST:
 				base.WndProc(ref m);
 				// Reporting caption (2) instead of client (1) lets a drag anywhere on the image
 				// move the window.
-				if (m.Result.ToInt32() == 1) {
+				if (m.Result.ToInt32() == User32.HTCLIENT) {
 					m.Result = new IntPtr(2);
 				}
 				break;
@@ -148,11 +146,11 @@ namespace Ixrodor.Frontend.Views
 		private void timerFade_Tick(object sender, EventArgs e)
 		{
 			if (DwmApi.IsCompositionEnabled() && !Program.Preferences.DisableAeroComposition) {
-				var ogAlpha = (100 - Program.Preferences.OverlayWindow.ImageView.Transparency) / 100.0;
+				var targetOpacity = (100 - Program.Preferences.OverlayWindow.ImageView.Transparency) / 100.0;
 				// Closes a fifth of the remaining gap each 20 ms tick. Without composition the
 				// window jumps straight to full opacity.
-				this.Opacity += (ogAlpha - this.Opacity) * 0.2;
-				if (this.Opacity <= ogAlpha - 0.01) {
+				this.Opacity += (targetOpacity - this.Opacity) * 0.2;
+				if (this.Opacity <= targetOpacity - 0.01) {
 					return;
 				}
 			}

@@ -220,10 +220,10 @@ namespace Ixrodor.Frontend.Views
                 var items = manager.GetMonitoringArticles();
                 articlelist.Items.AddRange(items.Select(item => new ArticleListItem(item)).Cast<object>().ToArray());
             }
-            // selelctArticleIfFree acts only when nothing is selected, which is always the case
+            // selectArticleIfFree acts only when nothing is selected, which is always the case
             // right after clearList.
             if (oldKey != null)
-                selelctArticleIfFree(oldKey.Value);
+                selectArticleIfFree(oldKey.Value);
             if (articlelist.SelectedIndex < 0 && articlelist.Items.Count > 0)
                 articlelist.SelectedIndex = 0;
             setupList();
@@ -246,7 +246,7 @@ namespace Ixrodor.Frontend.Views
             articlelist.Items.Clear();
         }
 
-        private void selelctArticleIfFree(ArticleKey key)
+        private void selectArticleIfFree(ArticleKey key)
         {
             if (articlelist.SelectedIndex >= 0)
                 return;

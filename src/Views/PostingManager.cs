@@ -165,23 +165,23 @@ namespace Ixrodor.Frontend.Views
 		{
 			if (history.Count == 0) return false;
 
-			int[] list;
-			lock (history) list = history.Where(entry => (entry.ArticleKey == articleKey)).Select(entry => entry.Number).ToArray();
-			if (list.Length == 0) return false;
+			int[] postedNumbers;
+			lock (history) postedNumbers = history.Where(entry => (entry.ArticleKey == articleKey)).Select(entry => entry.Number).ToArray();
+			if (postedNumbers.Length == 0) return false;
 
 			foreach (var line in body)
 			{
 				foreach (var range in Providers.NichannelUtil.MatchAnchorRange(line))
 				{
-					if (PointsToPostedComment(list, range)) return true;
+					if (PointsToPostedComment(postedNumbers, range)) return true;
 				}
 			}
 			return false;
 		}
 
-		bool PointsToPostedComment(int[] list, CommentRange range)
+		bool PointsToPostedComment(int[] postedNumbers, CommentRange range)
 		{
-			return list.Any(num => range.Contains(num));
+			return postedNumbers.Any(number => range.Contains(number));
 		}
 
 		static string GetComparableText(string value)

@@ -101,8 +101,8 @@ namespace Ixrodor.Frontend.Views.OverlayWpf
 
 			// The extra 2 pixels leave room for the outline stroke, which reaches 1 pixel beyond
 			// the glyph edges.
-			var ww = (int) Math.Ceiling( ftext.WidthIncludingTrailingWhitespace + 2 );
-			var hh = (int) Math.Ceiling( ftext.Height + 2 );
+			var imageWidth = (int) Math.Ceiling( ftext.WidthIncludingTrailingWhitespace + 2 );
+			var imageHeight = (int) Math.Ceiling( ftext.Height + 2 );
 
 			DrawingVisual visual = new DrawingVisual();
 			DrawingContext c = visual.RenderOpen();
@@ -115,7 +115,7 @@ namespace Ixrodor.Frontend.Views.OverlayWpf
 
 			// A DPI of 0 makes RenderTargetBitmap use the 96 DPI default.
 			RenderTargetBitmap renderedImage = new RenderTargetBitmap(
-				ww, hh, 0, 0, PixelFormats.Pbgra32 );
+				imageWidth, imageHeight, 0, 0, PixelFormats.Pbgra32 );
 			renderedImage.Render( visual );
 			renderedImage.Freeze();
 
