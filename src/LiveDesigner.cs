@@ -137,7 +137,7 @@ namespace Ixrodor.Frontend
 		public virtual void Receive(Message message, string s)
 		{
 			// Condensed messages use the half-size font.
-			var font = LiveMessage.Condence(s, canvas) ? ShrinkFont : NormalFont;
+			var font = LiveMessage.Condense(s, canvas) ? ShrinkFont : NormalFont;
 
 			var rect = Rectangle.Empty;
 			try

@@ -17,12 +17,12 @@ namespace Ixrodor.Frontend.Views.Affiliate {
         /// Only a left click opens a product. The clicked element's DataContext is the Item bound
         /// by the template, and the detail page gets the same DataManager.
         /// </summary>
-        private void StackPanel_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
+        private void Product_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             if (e.ChangedButton != System.Windows.Input.MouseButton.Left) {
                 return;
             }
-            var sp = (System.Windows.FrameworkElement)e.Source;
-            var item = (Item)sp.DataContext;
+            var element = (System.Windows.FrameworkElement)e.Source;
+            var item = (Item)element.DataContext;
             this.NavigationService.Navigate(new ProductInfoPage(manager, item));
         }
     }

@@ -158,7 +158,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi {
             SpinPlusMenuItem.Size = new System.Drawing.Size(136, 22);
             SpinPlusMenuItem.Tag = "+8";
             SpinPlusMenuItem.Text = "間隔を広く";
-            SpinPlusMenuItem.Click += new System.EventHandler(this.ChangeDencityMenuItem_Click);
+            SpinPlusMenuItem.Click += new System.EventHandler(this.ChangeDensityMenuItem_Click);
             // 
             // SpinMinusMenuItem
             // 
@@ -166,7 +166,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi {
             SpinMinusMenuItem.Size = new System.Drawing.Size(136, 22);
             SpinMinusMenuItem.Tag = "-8";
             SpinMinusMenuItem.Text = "間隔を狭く";
-            SpinMinusMenuItem.Click += new System.EventHandler(this.ChangeDencityMenuItem_Click);
+            SpinMinusMenuItem.Click += new System.EventHandler(this.ChangeDensityMenuItem_Click);
             // 
             // ConstraintMenuItem
             // 

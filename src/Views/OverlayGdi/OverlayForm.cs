@@ -186,7 +186,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi {
 			director.FontSize=(int)fs;
 		}
 		
-		private void ChangeDencityMenuItem_Click(object sender, EventArgs e) {
+		private void ChangeDensityMenuItem_Click(object sender, EventArgs e) {
 			int delta=int.Parse(((ToolStripMenuItem)sender).Tag.ToString());
 			// Tags are "+8" and "-8"; the shown code applies no lower bound to Distance.
 			StyleSettings.Distance+=delta;

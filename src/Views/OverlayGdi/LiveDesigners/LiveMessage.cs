@@ -17,7 +17,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         protected Texture Texture;
 
-        #region static signlet edged/noedged
+        #region static shadow offset
 
         /// <summary>
         /// Offset scales with font size: a 20pt font with FontEdgeOffset 5 gives a 1.0 pixel edge.
@@ -50,7 +50,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         #endregion
 
-        #region static signlet with
+        #region static shadow offset with
 
         static float getShadowOffset(Font font) {
             return font.SizeInPoints * Program.Preferences.OverlayWindow.FontEdgeOffset / 100.0f;
@@ -83,11 +83,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         #endregion
 
-        #region static Condence ~ Mecab
+        #region static Condense ~ Mecab
         /// <summary>
         /// テキストを圧縮可能かの検査
         /// </summary>
-        public static bool Condence(string text, DynamicCanvas canvas) {
+        public static bool Condense(string text, DynamicCanvas canvas) {
             // Any MeCab failure, including an access violation from the native library, is logged
             // and treated as "cannot condense".
             try {
@@ -286,8 +286,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         public override Size MaxSize {
             get { return rc.Size; }
-            #endregion
         }
+        #endregion
 
 
 
@@ -363,11 +363,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         public void Flush(Rectangle rc, long time) {
             lock (items) {
-                LinkedListNode<DynamicFrame> node, prev;
+                LinkedListNode<DynamicFrame> node, next;
                 // The next node is saved before removal so the walk can continue after a node is
                 // unlinked.
-                for (node = items.First; node != null; node = prev) {
-                    prev = node.Next;
+                for (node = items.First; node != null; node = next) {
+                    next = node.Next;
                     // Frames whose path no longer touches rc at this time are dropped.
                     if (!rc.IntersectsWith(node.Value.GetLocation(time))) {
                         items.Remove(node);
