@@ -468,24 +468,24 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 			// メモリ削減策としてメッセージを古い順に削除する
 			if (count >= 1200)
 			{
-				var busy = new List<HtmlElement>();
+				var oldest = new List<HtmlElement>();
 				foreach (var e in this.EnumMessageElements())
 				{
-					busy.Add(e);
-					if (count - busy.Count <= 1000)
+					oldest.Add(e);
+					if (count - oldest.Count <= 1000)
 						break;
 				}
 
-				var firstHeight = busy[busy.Count - 1].OffsetRectangle.Top;
-				var lastHeight = busy[0].OffsetRectangle.Top;
+				var firstHeight = oldest[oldest.Count - 1].OffsetRectangle.Top;
+				var lastHeight = oldest[0].OffsetRectangle.Top;
 				var offset = firstHeight - lastHeight;
 
 				// すべての elem を対象にすると innerHtml で
 				// メッセージをすべて失う可能性があるので最後尾以外を対象とする
-				busy.RemoveAt(busy.Count - 1);
+				oldest.RemoveAt(oldest.Count - 1);
 				// 放置して開くと表示されなくなるような現象が発生するので安易に削除できない
 				// 親要素ごと削除するか高度な判定でも加えるかしないと無意味
-				foreach (var e in busy)
+				foreach (var e in oldest)
 				{
 					if(e.Parent.Children.Count == 1)
 						e.Parent.OuterHtml = String.Empty;

@@ -235,11 +235,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.Visualets
 
 		private double GetProgress(long time)
 		{
-			long drtime = Kernel32.PerformanceFrequency
+			long duration = Kernel32.PerformanceFrequency
 				* Program.Preferences.OverlayWindow.TimeToShowAsciiArt;
-			long deftime = this.imagetime + drtime;
+			long endTime = this.imagetime + duration;
 			// Performance-counter ticks: frequency times seconds gives the display duration.
-			return Math.Max(0.0, (double)(deftime - time) / drtime);
+			return Math.Max(0.0, (double)(endTime - time) / duration);
 		}
 
 		private static float GetImageAlpha(
