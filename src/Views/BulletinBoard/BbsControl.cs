@@ -468,24 +468,24 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 			// メモリ削減策としてメッセージを古い順に削除する
 			if (count >= 1200)
 			{
-				var busy = new List<HtmlElement>();
+				var oldest = new List<HtmlElement>();
 				foreach (var e in this.EnumMessageElements())
 				{
-					busy.Add(e);
-					if (count - busy.Count <= 1000)
+					oldest.Add(e);
+					if (count - oldest.Count <= 1000)
 						break;
 				}
 
-				var firstHeight = busy[busy.Count - 1].OffsetRectangle.Top;
-				var lastHeight = busy[0].OffsetRectangle.Top;
+				var firstHeight = oldest[oldest.Count - 1].OffsetRectangle.Top;
+				var lastHeight = oldest[0].OffsetRectangle.Top;
 				var offset = firstHeight - lastHeight;
 
 				// すべての elem を対象にすると innerHtml で
 				// メッセージをすべて失う可能性があるので最後尾以外を対象とする
-				busy.RemoveAt(busy.Count - 1);
+				oldest.RemoveAt(oldest.Count - 1);
 				// 放置して開くと表示されなくなるような現象が発生するので安易に削除できない
 				// 親要素ごと削除するか高度な判定でも加えるかしないと無意味
-				foreach (var e in busy)
+				foreach (var e in oldest)
 				{
 					if(e.Parent.Children.Count == 1)
 						e.Parent.OuterHtml = String.Empty;
@@ -516,11 +516,11 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 				if (index == 0 && expandCitation)
 				{
 					// 先頭行が推定引用の場合はそれを先に抜き出す
-					var t = lines[index].Trim();
-					var g = NichannelUtil.MatchAnchors(t);
-					if (g.Count == 1 && g[0].Length == t.Length)
+					var firstLine = lines[index].Trim();
+					var anchors = NichannelUtil.MatchAnchors(firstLine);
+					if (anchors.Count == 1 && anchors[0].Length == firstLine.Length)
 					{
-						var comments = GetBbsCommentsInRange(article, g[0].Value);
+						var comments = GetBbsCommentsInRange(article, anchors[0].Value);
 						if (comments.Count() == 1)
 						{
 							var comment = comments.First();
@@ -750,9 +750,9 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 							Article = article,
 							Element = e
 						};
-						var sucess = DownloadManager.DownloadDataAsync(uri, this, this.PreprocessImageUrl,
+						var success = DownloadManager.DownloadDataAsync(uri, this, this.PreprocessImageUrl,
 							this.PostprocessImageUrl, arg);
-						if (sucess)
+						if (success)
 						{
 							addCount = true;
 							Interlocked.Increment(ref this.queueLength);
@@ -991,13 +991,13 @@ A.point { font-family:'ＭＳ Ｐゴシック'; }
 			var matches = NichannelUtil.MatchPointings(text);
 			foreach (Match m in matches)
 			{
-				int n0 = Int32.Parse(m.Groups["n0"].Value);
-				var indexes = Enumerable.Range(n0, 1);
+				int first = Int32.Parse(m.Groups["n0"].Value);
+				var indexes = Enumerable.Range(first, 1);
 				if (m.Groups["n1"].Success)
 				{
-					int n1 = Int32.Parse(m.Groups["n1"].Value);
-					if (n1 >= n0)
-						indexes = Enumerable.Range(n0, n1 - n0 + 1);
+					int last = Int32.Parse(m.Groups["n1"].Value);
+					if (last >= first)
+						indexes = Enumerable.Range(first, last - first + 1);
 				}
 				foreach (var n in indexes)
 					yield return n;

@@ -17,7 +17,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         protected Texture Texture;
 
-        #region static signlet edged/noedged
+        #region static shadow offset
 
         /// <summary>
         /// Offset scales with font size: a 20pt font with FontEdgeOffset 5 gives a 1.0 pixel edge.
@@ -50,7 +50,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         #endregion
 
-        #region static signlet with
+        #region static shadow offset with
 
         static float getShadowOffset(Font font) {
             return font.SizeInPoints * Program.Preferences.OverlayWindow.FontEdgeOffset / 100.0f;
@@ -83,11 +83,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         #endregion
 
-        #region static Condence ~ Mecab
+        #region static Condense ~ Mecab
         /// <summary>
         /// テキストを圧縮可能かの検査
         /// </summary>
-        public static bool Condence(string text, DynamicCanvas canvas) {
+        public static bool Condense(string text, DynamicCanvas canvas) {
             // Any MeCab failure, including an access violation from the native library, is logged
             // and treated as "cannot condense".
             try {
@@ -261,7 +261,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
     internal class NicoFrame: DynamicFrame {
         public readonly Rectangle rc;
         public readonly Vector v;
-        public readonly long t0;
+        public readonly long startTime;
         public readonly string text;    
 
         public NicoFrame(DynamicCanvas canvas, Rectangle rc, string text)
@@ -275,7 +275,7 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
             this.rc = rc;
             this.v.x = x;
             this.v.y = y;
-            this.t0 = Win32.Kernel32.QueryPerformanceCounter();
+            this.startTime = Win32.Kernel32.QueryPerformanceCounter();
             this.text = text;
         }
 
@@ -286,8 +286,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         public override Size MaxSize {
             get { return rc.Size; }
-            #endregion
         }
+        #endregion
 
 
 
@@ -295,8 +295,8 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
             Rectangle loc = this.rc;
             // Elapsed ticks divided by PerformanceFrequency gives seconds, so position is rc plus
             // velocity times seconds since creation.
-            loc.X += (int)(this.v.x * (time - this.t0) / Win32.Kernel32.PerformanceFrequency);
-            loc.Y += (int)(this.v.y * (time - this.t0) / Win32.Kernel32.PerformanceFrequency);
+            loc.X += (int)(this.v.x * (time - this.startTime) / Win32.Kernel32.PerformanceFrequency);
+            loc.Y += (int)(this.v.y * (time - this.startTime) / Win32.Kernel32.PerformanceFrequency);
             return loc;
         }
 
@@ -363,11 +363,11 @@ namespace Ixrodor.Frontend.Views.OverlayGdi.LiveDesigners {
 
         public void Flush(Rectangle rc, long time) {
             lock (items) {
-                LinkedListNode<DynamicFrame> node, prev;
+                LinkedListNode<DynamicFrame> node, next;
                 // The next node is saved before removal so the walk can continue after a node is
                 // unlinked.
-                for (node = items.First; node != null; node = prev) {
-                    prev = node.Next;
+                for (node = items.First; node != null; node = next) {
+                    next = node.Next;
                     // Frames whose path no longer touches rc at this time are dropped.
                     if (!rc.IntersectsWith(node.Value.GetLocation(time))) {
                         items.Remove(node);
